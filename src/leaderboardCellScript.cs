@@ -1,0 +1,9 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+public class leaderboardCellScript : MonoBehaviour {
+	
+	public Text	 	mRankTxt;
+	public Text	 	mNameTxt;
+	public Text	 	mScoreTxt;
+}
