@@ -3,6 +3,7 @@ using System;
 using System.Collections.Generic;
 using MiniJSON;
 using Prime31;
+using Json = MiniJSON.Json;
 using CodeStage.AntiCheat.ObscuredTypes;
 
 public class GameConfigManager : AutoSingletonManager<GameConfigManager> // singleton class

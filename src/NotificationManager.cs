@@ -63,7 +63,7 @@ public class NotificationManager : MonoBehaviour {
 			{
 				DebugUtility.Log("NotificationManager: Got Device Token");
 
-				AutoSingletonManager<ServerInterface>.Instance.APNSDeviceToken(regDeviceID,delegate(ServerResponse response) 
+				AutoSingletonManager<PRServerManager>.Instance.APNSDeviceToken(regDeviceID,delegate(ServerResponse response) 
 				{
 					if(response.m_status == eResponseStatus.Success)
 					{

@@ -12,7 +12,7 @@ public class PRConstants
 
     public const string kServerLiveServer = "https://api.gamestudio.example/game_networking/common.php";
     public const string kServerStageServer = "https://stage.gamestudio.example/gusteau/game_networking/common.php";
-    public const string kServerBaseAddress = "https://api.gamestudio.example/game_networking/common.php";
+    public static string kServerBaseAddress { get { return System.Environment.GetEnvironmentVariable("SULTAN_SERVER_URL") ?? "https://api.gamestudio.example/game_networking/common.php"; } }
 
 	//Common - message type
     public const string kServerMessgeType = "message_type";

@@ -27,7 +27,7 @@ public class PRServerManager : AutoSingletonManager<PRServerManager>
 
     #region Server Requests
 
-    private void RequestServer(ePRRequestMessageType msgType, Dictionary<string, object> msgData, Action<ServerResponse> completionHandler, bool hasData = true, bool isCompressed = false)
+    public void RequestServer(ePRRequestMessageType msgType, Dictionary<string, object> msgData, Action<ServerResponse> completionHandler, bool hasData = true, bool isCompressed = false)
     {
         WWWForm formResquest = new WWWForm();
         formResquest.AddField(PRConstants.kServerMessgeType, (int)msgType);

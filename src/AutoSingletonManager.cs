@@ -1,0 +1,30 @@
+using UnityEngine;
+
+// Base of the game's managers: the first use of Instance finds the manager in the scene, or makes an
+// object carrying it, and initialises it once.
+public class AutoSingletonManager<T> : MonoBehaviour where T : AutoSingletonManager<T>
+{
+	private static T s_instance;
+
+	public static T Instance
+	{
+		get
+		{
+			if (s_instance == null)
+			{
+				s_instance = FindObjectOfType<T>();
+				if (s_instance == null)
+				{
+					GameObject obj = new GameObject(typeof(T).Name);
+					s_instance = obj.AddComponent<T>();
+				}
+				s_instance.InitManager();
+			}
+			return s_instance;
+		}
+	}
+
+	public virtual void InitManager()
+	{
+	}
+}
