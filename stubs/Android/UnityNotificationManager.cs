@@ -15,6 +15,8 @@ namespace com.ZaldaLia.KayKay.AndroidLocalNotification
 			public int sound, vibrate, lights, color, executeMode;
 		}
 
+		static UnityNotificationManager() { UnityEngine.EngineHost.Resetting += () => { Scheduled.Clear(); LaunchedFromId = 0; }; }
+
 		/// <summary>The notifications set and not cancelled, by id.</summary>
 		public static readonly Dictionary<int, Notification> Scheduled = new Dictionary<int, Notification>();
 		/// <summary>The id of the notification the app was opened from (0: none).</summary>
