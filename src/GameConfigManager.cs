@@ -604,6 +604,7 @@ public class GameConfigManager : AutoSingletonManager<GameConfigManager> // sing
 
         m_AchievementProgressDetails = (Dictionary<string, object>) Json.Deserialize(GameUtilities.SharedInstance().GetUTF8EncodedString(GameUtilities.SharedInstance().LoadFromFile("Achievements.json")));
         m_AchievementConfigDetails = (Dictionary<string, object>) Json.Deserialize(GameUtilities.SharedInstance().GetUTF8EncodedString(GameUtilities.SharedInstance().LoadFromFile("achievement_infos.json")));
+        m_PaywallConfigDetails = (List<object>) Json.Deserialize(GameUtilities.SharedInstance().GetUTF8EncodedString(GameUtilities.SharedInstance().LoadFromFile("Paywall.json")));
 
         m_LocationConfigDetails = (List<object>) Json.Deserialize(GameUtilities.SharedInstance().GetUTF8EncodedString(GameUtilities.SharedInstance().LoadFromFile("location_config.json")));
         m_DifficultyConfigDetils = (List<object>) Json.Deserialize(GameUtilities.SharedInstance().GetUTF8EncodedString(GameUtilities.SharedInstance().LoadFromFile("difficulty_config.json")));
@@ -679,6 +680,7 @@ public class GameConfigManager : AutoSingletonManager<GameConfigManager> // sing
             m_UserConfigDetails = new Dictionary<string, object>( );
             DebugUtility.Log("No Local User Config Progress Data");
         }
+        m_PaywallProgress = m_UserConfigDetails.ContainsKey(GameConstants.kUserPaywalls) ? (List<object>)m_UserConfigDetails[GameConstants.kUserPaywalls] : new List<object>();
 
         // limited offer details
         m_LimitedOfferDetails = (Dictionary<string, object>)Json.Deserialize(GameUtilities.SharedInstance().GetUTF8EncodedString(GameUtilities.SharedInstance().LoadFromFile("offer_packs.json")));
@@ -861,6 +863,7 @@ public class GameConfigManager : AutoSingletonManager<GameConfigManager> // sing
     {
         GameUtilities.SharedInstance().SaveToFile("level_progress.json", GameUtilities.SharedInstance().GetUTF8EncodedBytes(Json.Serialize(m_LevelProgressDetails)));
         GameUtilities.SharedInstance().SaveToFile("Achievements.json", GameUtilities.SharedInstance().GetUTF8EncodedBytes(Json.Serialize(m_AchievementProgressDetails)));
+        m_UserConfigDetails[GameConstants.kUserPaywalls] = m_PaywallProgress;
         GameUtilities.SharedInstance().SaveToFile("user_config.json", GameUtilities.SharedInstance().GetUTF8EncodedBytes(Json.Serialize(m_UserConfigDetails)));
         if(m_ContestConfig != null)
         {

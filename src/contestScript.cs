@@ -228,6 +228,7 @@ public class contestScript : MonoBehaviour {
 
 	void calculateGoals()
 	{
+		gameparamsObj = GameObject.FindGameObjectWithTag("gameparams");
 		int level = 0;
 		if(ObscuredPrefs.GetInt("contestLevel", -1) == -1)
 		{

@@ -102,6 +102,7 @@ public class freeOfferScript : MonoBehaviour {
 			if(mProductType == eProductType.eCoins) {
 				isAnimationRunning = true;
 			}
+			addCoinToUser();
 			}
 		} catch {
 	    }

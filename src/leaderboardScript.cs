@@ -72,7 +72,7 @@ public class leaderboardScript : MonoBehaviour {
 		{
 			count = scoreList.Count;
 		}
-		for (int i=0; i<count-1; i++) {
+		for (int i=0; i<count; i++) {
 			
 			AddPlayer(scoreList[i]);
 		}		

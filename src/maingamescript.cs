@@ -354,16 +354,19 @@ public class maingamescript : MonoBehaviour
 		if(error==null){
 			FacebookInvitableFriendsResult friendsResult = Json.decodeObject<FacebookInvitableFriendsResult>(obj as object,null);
 			int friendIndex=0;
+			if(!friendsNextPage){
 			friendImage = 0;
 			friendIDs = new List<string>();
 			friendNames = new List<string>();
 			friendProfileImages = new List<string>();
 			friendProfilePics = new Sprite[friendsResult.data.Count];
 			ObscuredPrefs.SetInt("friendIndex", 0);
+			}
+			else Array.Resize(ref friendProfilePics, friendIDs.Count + friendsResult.data.Count);
 			foreach( FacebookInvitableFriend friend in friendsResult.data ){
 				friendIDs.Add(friend.id);
 				friendNames.Add(friend.name);
-				if(friendIndex==0){
+				if(friendIndex==0 && !friendsNextPage){
 					Facebook.instance.fetchProfileImageForUserId (friend.id, loadFriendImages);
 				}
 				ObscuredPrefs.SetInt("friendIndex", ObscuredPrefs.GetInt("friendIndex", 0)+1);
@@ -385,7 +388,9 @@ public class maingamescript : MonoBehaviour
 	IEnumerator nextFriends(WWW _www){
 		yield return _www;
 		if (_www.error == null && _www.text.Length > 2){
+			friendsNextPage = true;
 			getInvitableFriends(null,(object)Json.jsonDecode(_www.text));
+			friendsNextPage = false;
 		}
 	}
 	
@@ -1145,7 +1150,7 @@ public class maingamescript : MonoBehaviour
 				param.Add ("item_state", 0);
 				param.Add ("count", 1);
 				param.Add ("type", 0);
-				param.Add ("name", friendNames[i]);
+				param.Add ("name", friendNames[friendIDs.IndexOf(askFriendIDs[i])]);
 				friendsItemInfoList.Add(param);
 			}
 		}
@@ -1158,6 +1163,7 @@ public class maingamescript : MonoBehaviour
 							ObscuredPrefs.SetString ("LR" + param ["id"], DateTime.UtcNow.ToString ());
 						}
 					}
+					AutoSingletonManager<SocialItemManager>.Instance.UpdateStaminaFriendsList (friendsItemInfoList);
 					DebugUtility.Log ("Item Request Sent to Friend");
 
 					Dictionary<string, object> dictn = new Dictionary<string, object> ();
@@ -1292,8 +1298,8 @@ public class maingamescript : MonoBehaviour
 						playerScored = false;
 						int nonzerofriendScoreCount = 0;
 						int arrayPos = 0;
-						for(int j=0;j<lbscores.Count;j++){
-							if(ObscuredPrefs.GetInt ("Level"+ObscuredPrefs.GetInt("currlevel")+"Score", 0) > lbscores[arrayPos].score && playerScored==false){
+						for(int j=0;j<tsizeList;j++){
+							if((arrayPos==lbscores.Count || ObscuredPrefs.GetInt ("Level"+ObscuredPrefs.GetInt("currlevel")+"Score", 0) > lbscores[arrayPos].score) && playerScored==false){
 								DebugUtility.Log ("Got Highscores inserting player score "+lbscores.Count);
 								playerScored = true;
 								highScoreItems[j] = Instantiate(highScoreItem) as GameObject;
@@ -1413,7 +1419,7 @@ public class maingamescript : MonoBehaviour
 			param.Add ("name", friendNames[friendIndex]);
 			friendsItemInfoList.Add(param);
 
-			AutoSingletonManager<ServerInterface>.Instance.RequestSocialItems(ObscuredPrefs.GetString("FB_ID"), ObscuredPrefs.GetString("FB_NAME"), friendsItemInfoList, (ServerResponse response) => {
+			AutoSingletonManager<ServerInterface>.Instance.RequestSocialItems(ObscuredPrefs.GetString("FB_NAME"), ObscuredPrefs.GetString("FB_ID"), friendsItemInfoList, (ServerResponse response) => {
 				if (response.m_status == eResponseStatus.Success) {
 					DebugUtility.Log ("Item Request Sent to Friend");
 				}
@@ -2109,6 +2115,7 @@ public class maingamescript : MonoBehaviour
 	private bool playerScored = false;
 	private GameObject[] highScoreItems, friendsObj;
 	private int friendImage;
+	private bool friendsNextPage;
 
 	private Dictionary<string,object> friendLevels;
 	

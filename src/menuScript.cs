@@ -1,10 +1,22 @@
 using UnityEngine;
 
-// The menu scene's script (on the "menuObj"-tagged object): hides the menu while a contest or
-// registration screen shows over it, and brings it back.
+// The menu scene's script (on the "menuObj"-tagged object): on entering the menu it asks the server for the
+// contest (popping its activation screen), syncs the contest progress and checks the offers; it hides the
+// menu while a contest or registration screen shows over it, and brings it back.
 public class menuScript : MonoBehaviour {
 
 	public GameObject menuPanel;		//The menu's own UI
+	public contestScript m_contestScript;
+
+	void Start()
+	{
+		AutoSingletonManager<ContestManager>.Instance.checkForContest((isContest, remainingMinutes, isNewContest) => {
+			if(isContest && remainingMinutes > 0)
+				m_contestScript.PopContestActivationScreen();
+		});
+		AutoSingletonManager<ContestManager>.Instance.checkForContestSync(null);
+		AutoSingletonManager<LimitedTimeOffersManager>.Instance.checkForOffers();
+	}
 
 	public void hideForContest()
 	{

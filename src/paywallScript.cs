@@ -32,6 +32,8 @@ public class paywallScript : MonoBehaviour {
 	public void ShowPaywallDialogueForLevel(int level) {
 	
 		mUnLockLevel = level;
+		mCurrentPaywallType = (PaywallType)AutoSingletonManager<PaywallManager>.Instance.GetPaywallTypeForLevel(level);
+		SetPaywallDetails();
 		LeanTween.moveLocal(mPaywallObj,new Vector3(0f,0f,0f),0.5f).setEase(LeanTweenType.easeInQuad);
 	}
 	

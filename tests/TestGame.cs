@@ -13,6 +13,7 @@ public sealed class TestGame : IDisposable
 
 	public TestGame(string scene = null, string serverUrl = null)
 	{
+		Directory.CreateDirectory(DataPath);
 		Environment.SetEnvironmentVariable("SULTAN_DATA_PATH", DataPath);
 		Environment.SetEnvironmentVariable("SULTAN_SERVER_URL", serverUrl ?? "http://127.0.0.1:9/");
 		EngineHost.Reset();

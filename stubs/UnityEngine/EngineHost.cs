@@ -82,6 +82,7 @@ namespace UnityEngine
 				if (mb.m_Started || !mb.isActiveAndEnabled) continue;
 				mb.m_Started = true;
 				if (Send(mb, "Start") is IEnumerator routine) StartCoroutine(mb, routine);
+				Send(mb, "OnBecameVisible");
 			}
 			foreach (MonoBehaviour mb in scripts)
 				if (mb.m_Started && mb.isActiveAndEnabled) Send(mb, "Update");
@@ -193,7 +194,7 @@ namespace UnityEngine
 			if (mb.enabled && mb.isActiveAndEnabled)
 			{
 				Send(mb, "OnEnable");
-				Send(mb, "OnBecameVisible");
+				if (mb.m_Started) Send(mb, "OnBecameVisible");
 			}
 		}
 

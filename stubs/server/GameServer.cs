@@ -196,7 +196,7 @@ namespace SultanServer
 		static long Number(JsonNode node, string key)
 		{
 			long number;
-			if (node != null && node.GetValueKind() == JsonValueKind.Number && node.AsValue().TryGetValue(out number))
+			if (node != null && node.GetValueKind() == JsonValueKind.Number && long.TryParse(node.ToJsonString(), out number))
 				return number;
 			if (node != null && node.GetValueKind() == JsonValueKind.String && long.TryParse(node.GetValue<string>(), out number))
 				return number;
