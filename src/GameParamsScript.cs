@@ -19,11 +19,11 @@ public class GameParamsScript : MonoBehaviour
 		1, 1, 1, 1, 2, 2, 2, 2, 3, 3, 3, 3, 4, 4, 4, 4, 5, 5, 5, 5,
 		6, 6, 6, 6, 7, 7, 7, 7, 1, 2, 3, 4, 5, 6, 7, 1, 2, 3, 4, 5,
 		6, 7, 1, 2, 3, 4, 5, 6, 7, 1, 2, 3, 4, 5, 6, 7, 7, 7, 7, 7 };
-	// opponent upgrade index (as the player's, 0..14)
+	// opponent upgrade level, 1..15 (the player's upgrade index + 1)
 	public int[] aiUpgIndex = {
-		0, 0, 0, 0, 1, 1, 1, 1, 2, 2, 2, 2, 3, 3, 3, 3, 4, 4, 4, 4,
-		5, 5, 5, 5, 6, 6, 6, 6, 7, 7, 7, 7, 8, 8, 8, 8, 9, 9, 9, 9,
-		10, 10, 10, 10, 11, 11, 11, 11, 12, 12, 12, 12, 13, 13, 13, 13, 14, 14, 14, 14 };
+		1, 1, 1, 1, 2, 2, 2, 2, 3, 3, 3, 3, 4, 4, 4, 4, 5, 5, 5, 5,
+		6, 6, 6, 6, 7, 7, 7, 7, 8, 8, 8, 8, 9, 9, 9, 9, 10, 10, 10, 10,
+		11, 11, 11, 11, 12, 12, 12, 12, 13, 13, 13, 13, 14, 14, 14, 14, 15, 15, 15, 15 };
 	// arena 1..4
 	public int[] levelRender = {
 		1, 1, 1, 1, 1, 3, 3, 3, 3, 3, 4, 4, 4, 4, 4, 1, 1, 1, 1, 1,
@@ -45,9 +45,9 @@ public class GameParamsScript : MonoBehaviour
 	public float specialAtkDamagePerc = 100f;	// extra damage of a special attack, percent
 	public float kickDamagePerc = 50f;			// extra damage of a kick, percent
 	public float playerHurtPause = 50f;			// hundredths of a second
-	public float playerCutAnimTimeSwipe = 5f;	// tenths of a second
-	public float playerCutAnimTimeNormal = 3f;	// tenths of a second
-	public float aiBlockHealthCutOffPerc = 50f;	// the AI starts blocking below this health, percent
+	public float playerCutAnimTimeSwipe = 6f;	// tenths of a second, past the kick hit window (up to 0.5 s)
+	public float playerCutAnimTimeNormal = 5f;	// tenths of a second, past the punch hit window (up to 0.4 s)
+	public float aiBlockHealthCutOffPerc = 50f;	// the AI no longer blocks or special-attacks once the player is at or below this health, percent
 	public float aiHurtPause = 5f;				// tenths of a second
 	public float aiCutAnimTimeNormal = 4f;		// tenths of a second
 

@@ -81,7 +81,7 @@ public class logicScript : MonoBehaviour {
 
 	private float revivalTimer = 0;
 
-	private bool tut_waitFor2taps = true;
+	private bool tut_waitFor2taps = false;
 
 
 	private float crowdRandTime = 0;
