@@ -1,7 +1,7 @@
 using UnityEngine;
 
 // Base of the game's managers: the first use of Instance finds the manager in the scene, or makes an
-// object carrying it, and initialises it once.
+// object carrying it, kept across scene loads, and initialises it once.
 public class AutoSingletonManager<T> : MonoBehaviour where T : AutoSingletonManager<T>
 {
 	private static T s_instance;
@@ -16,6 +16,7 @@ public class AutoSingletonManager<T> : MonoBehaviour where T : AutoSingletonMana
 				if (s_instance == null)
 				{
 					GameObject obj = new GameObject(typeof(T).Name);
+					DontDestroyOnLoad(obj);
 					s_instance = obj.AddComponent<T>();
 				}
 				s_instance.InitManager();

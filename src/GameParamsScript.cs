@@ -42,14 +42,14 @@ public class GameParamsScript : MonoBehaviour
 	public float[] playerHealth = { 100, 110, 120, 130, 140, 150, 160, 170, 180, 190, 200, 210, 220, 230, 240 };
 
 	[Header("Fight")]
-	public float specialAtkDamagePerc = 100f;	// extra damage of a special attack, percent
-	public float kickDamagePerc = 50f;			// extra damage of a kick, percent
-	public float playerHurtPause = 50f;			// hundredths of a second
+	public float specialAtkDamagePerc = 30f;	// extra damage of a special attack, percent
+	public float kickDamagePerc = 20f;			// extra damage of a kick, percent
+	public float playerHurtPause = 15f;			// hundredths of a second
 	public float playerCutAnimTimeSwipe = 6f;	// tenths of a second, past the kick hit window (up to 0.5 s)
 	public float playerCutAnimTimeNormal = 5f;	// tenths of a second, past the punch hit window (up to 0.4 s)
 	public float aiBlockHealthCutOffPerc = 50f;	// the AI no longer blocks or special-attacks once the player is at or below this health, percent
-	public float aiHurtPause = 5f;				// tenths of a second
-	public float aiCutAnimTimeNormal = 4f;		// tenths of a second
+	public float aiHurtPause = 10f;				// tenths of a second
+	public float aiCutAnimTimeNormal = 10f;		// tenths of a second
 
 	[Header("Coins earned")]
 	public int coinsEarnedSpAttackFactor = 2;

@@ -479,7 +479,7 @@ public class achievementScript : MonoBehaviour {
 		mainObj = GameObject.FindGameObjectWithTag ("mainobj");
 
 		int starCount = 0;
-		for (int i = 0; i < 60; i++) {				
+		for (int i = 1; i <= 60; i++) {				
 			if (ObscuredPrefs.GetInt ("starcomplete" + i)==3) {
 				starCount++;
 			}

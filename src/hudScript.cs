@@ -120,6 +120,7 @@ public class hudScript : MonoBehaviour
 
 		doOnceTriggerGameOver = true;
 
+		currprogressLevel = ObscuredPrefs.GetInt ("currlevel");
 		reset (false);
 
 		can_result.gameObject.SetActive (false);
@@ -134,8 +135,6 @@ public class hudScript : MonoBehaviour
 		processAchv ();
 
 		can_hurt.gameObject.SetActive (false);
-
-		currprogressLevel = ObscuredPrefs.GetInt ("currlevel");
 	}
 
 	public void setAILevelText (string _name)

@@ -60,6 +60,10 @@ public class AchievementTests
 			Assert.False(panel.GetChild(1).gameObject.activeSelf);
 			Assert.True(panel.GetChild(2).gameObject.activeSelf);
 			Assert.Equal(7, list.CheckUnClaimedAchievments());
+
+			for (int level = 1; level <= 60; level++) ObscuredPrefs.SetInt("starcomplete" + level, 3);
+			list.checkAchievementsForMap();
+			Assert.Equal(1, ObscuredPrefs.GetInt("ACHV32"));
 			Assert.Empty(EngineHost.Exceptions);
 		}
 	}

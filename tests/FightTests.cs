@@ -84,6 +84,7 @@ public class FightTests
 		using (new TestGame("startScene"))
 		{
 			Fight(6);
+			Assert.Equal(new[] { true, true, false }, new[] { Hud.comboSpecial1.activeSelf, Hud.comboSpecial2.activeSelf, Hud.comboSpecial3.activeSelf });
 			float health = Opponent.getHealth();
 			Assert.True(Until(() => Player.getAttackCount() > 0, TestGame.Tap));
 			float punch = health - Opponent.getHealth();

@@ -181,6 +181,7 @@ public class SocialTests
 			int fuel = Main.getFuelCount();
 			Main.handleFBMessagesNotification();
 			Main.acceptGifts();
+			Application.LoadLevel("mapScene");
 			EngineHost.Run(1f);
 			Assert.Equal(fuel + 1, Main.getFuelCount());
 			Assert.Equal(new[] { 1, 2, 0 }, server.SocialItems.Select(i => i.State));
