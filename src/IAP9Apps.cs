@@ -186,6 +186,7 @@ public class IAP9Apps : MonoBehaviour
 	
 	public void OnPurchaseSucceded(string productID)
 	{
+		SDKGameDemo.purchased = productID;
 		mainObj.GetComponent<maingamescript>().purchase9StoreSucceedEvent(productID);
 	}
 }

@@ -104,7 +104,7 @@ public class LimitedTimeOffersManager : AutoSingletonManager<LimitedTimeOffersMa
 			}
 			
 			if (offerID != string.Empty) {
-				Dictionary<string,object> off = ((List<object>)m_offersConfig ["limited_time"]) [0] as Dictionary<string,object>;
+				Dictionary<string,object> off = ((List<object>)m_offersConfig ["limited_time"]).Find (o => ((Dictionary<string,object>)o) ["id"].ToString () == offerID) as Dictionary<string,object>;
 				
 				offer = off;
 			}

@@ -4,6 +4,7 @@ using UnityEngine.UI;
 public class MainGameRewardBtnScript : MonoBehaviour {
 
     private Button mRewBtn;
+    public rewardsScript mRewardsScript;
 
 	// Use this for initialization
 	void Start () 
@@ -21,5 +22,13 @@ public class MainGameRewardBtnScript : MonoBehaviour {
         {
             mRewBtn.interactable = false;
         }
+    }
+
+    public void OnRewardBtnClick()
+    {
+        AdManager.Instance.ShowVideoAdForLocation((bool success) => {
+            if (success)
+                mRewardsScript.ShowRewardDialog(AdManager.Instance.getRewardInfoForLocation(GameLocations.eLevelMap), (bool claimed) => { });
+        });
     }
 }

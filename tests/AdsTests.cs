@@ -96,26 +96,22 @@ public class AdsTests
 			rewardsScript rewards = UnityEngine.Object.FindObjectOfType<rewardsScript>();
 			int coins = maingamescript.getTotalCoins();
 			int fuel = ObscuredPrefs.GetInt("TotalFuel");
-			RewardInfo info = null;
-			bool? claimed = null;
-			AdManager.Instance.ShowVideoAdForLocation(watched => {
-				info = AdManager.Instance.getRewardInfoForLocation(GameLocations.eCoinStore);
-				rewards.ShowRewardDialog(info, c => claimed = c);
-			});
+			UnityEngine.Random.InitState(1);
+			GameObject.Find("rewardbtn").GetComponent<MainGameRewardBtnScript>().OnRewardBtnClick();
 			EngineHost.Run(1f);
-			Assert.Equal(RewardType.eCoin, info.mRewardType);
-			Assert.InRange(info.mRewardAmount, 5, 10);
-			Assert.Equal("+" + info.mRewardAmount, rewards.mRewardCoinsTxt.text);
+			Assert.Equal(1, SupersonicAdManager.VideosShown);
+			int coinReward = int.Parse(rewards.mRewardCoinsTxt.text.TrimStart('+'));
+			Assert.InRange(coinReward, 5, 10);
 			rewards.OnClaimBtnClick();
-			Assert.True(claimed);
-			Assert.Equal(coins + info.mRewardAmount, ObscuredPrefs.GetInt("TOTALCOINS"));
-			int coinReward = info.mRewardAmount;
+			Assert.Equal(coins + coinReward, ObscuredPrefs.GetInt("TOTALCOINS"));
 
-			info = AdManager.Instance.getRewardInfoForLocation(GameLocations.eEnergyStore);
+			RewardInfo info = AdManager.Instance.getRewardInfoForLocation(GameLocations.eEnergyStore);
 			Assert.Equal(RewardType.eEnergy, info.mRewardType);
+			bool? claimed = null;
 			rewards.ShowRewardDialog(info, c => claimed = c);
 			Assert.Equal("+1", rewards.mRewardEnergyTxt.text);
 			rewards.OnClaimBtnClick();
+			Assert.True(claimed);
 			Assert.Equal(fuel + 1, ObscuredPrefs.GetInt("TotalFuel"));
 
 			EngineHost.Pause(true);

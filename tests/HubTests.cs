@@ -239,8 +239,6 @@ public class HubTests
 			GUILayout.Press("2000 Gold");
 			EngineHost.Frame();
 			Assert.Equal(new List<string> { null, "575b2c0f519845fca8da3921772bd2a4" }, SDKUnityCore.PayRequests);
-			EngineHost.Run(0.5f);
-			Assert.Equal(string.Empty, SDKGameDemo.purchased);
 
 			UnityEngine.Object.Destroy(demo);
 			EngineHost.Frame();

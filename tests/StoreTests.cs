@@ -63,10 +63,10 @@ public class StoreTests
 		}
 	}
 
-	static JsonObject Offer(int id, string productId, int count, int currency)
+	static JsonObject Offer(int id, string productId, int count, int currency, int duration = 90)
 	{
-		return new JsonObject { ["id"] = id, ["offer_id"] = productId, ["duration"] = 90, ["discount"] = 50, ["coin_count"] = count, ["currency_type"] = currency,
-			["offer_title"] = "MEGA DEAL", ["offer_desc"] = "Half price", ["is_one_time_offer"] = true };
+		return new JsonObject { ["id"] = id, ["offer_id"] = productId, ["duration"] = duration, ["discount"] = 50, ["coin_count"] = count, ["currency_type"] = currency,
+			["offer_title"] = "DEAL " + id, ["offer_desc"] = "Half price", ["is_one_time_offer"] = true };
 	}
 
 	static void GoToMenu(int level)
@@ -88,14 +88,20 @@ public class StoreTests
 		using (SultanServer.GameServer server = TestGame.StartServer())
 		using (new TestGame("startScene", server.Url))
 		{
+			server.Offers.Add(Offer(6, "com.garvitra.sultanenergy1", 10, 1, 45));
 			server.Offers.Add(Offer(7, "com.garvitra.sultancoins3", 3000, 0));
 			GoToMenu(5);
-			Assert.True(EngineHost.RunUntil(() => GameConfigManager.Instance.UserOffersConfig != null && GameConfigManager.Instance.UserOffersConfig.ContainsKey("id_7"), 5f));
+			Assert.True(EngineHost.RunUntil(() => PanelX("offerpack") == 0f, 5f));
 			offerpackScript pack = GameObject.Find("offerpack").GetComponent<offerpackScript>();
-			pack.CheckShowOfferPanel();
-			EngineHost.Run(1f);
-			Assert.Equal(0f, PanelX("offerpack"));
-			Assert.Equal("MEGA DEAL", pack.mTitleTxt.text);
+			Assert.Equal("DEAL 6", pack.mTitleTxt.text);
+			Assert.StartsWith("00:44:", pack.mRemTimeTxt.text);
+
+			((Dictionary<string, object>)GameConfigManager.Instance.UserOffersConfig["id_6"])["expires_on"] = System.DateTime.Now.AddSeconds(-1).Ticks;
+			Application.LoadLevel("menuScene");
+			EngineHost.Frame();
+			Assert.True(EngineHost.RunUntil(() => PanelX("offerpack") == 0f, 5f));
+			pack = GameObject.Find("offerpack").GetComponent<offerpackScript>();
+			Assert.Equal("DEAL 7", pack.mTitleTxt.text);
 			Assert.Equal("3000", pack.mBuyableProductAmountTxt.text);
 			Assert.Equal("Rs. 30", pack.mOfferPriceTxt.text);
 			string shown = pack.mRemTimeTxt.text;
@@ -165,7 +171,6 @@ public class StoreTests
 			freeOfferScript free = GameObject.Find("freeoffer").GetComponent<freeOfferScript>();
 			int coins = maingamescript.getTotalCoins();
 			int fuel = main.getFuelCount();
-			free.CheckFreeOffers();
 			Assert.True(EngineHost.RunUntil(() => PanelX("freeoffer") == 0f, 5f));
 			Assert.Equal("WELCOME", free.mTitleTxt.text);
 			Assert.Equal("500", free.mCountTxt.text);
