@@ -184,38 +184,40 @@ public class HubTests
 	[Fact]
 	public void UiAnimationsMoveScaleFadeAndSpinTheirObjects()
 	{
-		using (new TestGame())
+		using (new TestGame("startScene"))
 		{
-			GameObject play = new GameObject("play");
-			play.AddComponent<animatePlayButtonScript>();
-			GameObject fade = new GameObject("fade");
-			fade.AddComponent<Image>();
-			fade.AddComponent<fadeinScript>();
-			GameObject spin = new GameObject("spin");
-			spin.AddComponent<rotateImage>();
-			GameObject pulse = new GameObject("pulse");
-			pulse.AddComponent<scaleImageScript>();
-			GameObject loading = new GameObject("loading");
-			loading.AddComponent<LoadingBarPlayerReg>();
-			GameObject hint = new GameObject("hint");
-			hint.transform.localPosition = new Vector3(5, 5, 0);
-			hint.AddComponent<swipeScript>();
-
+			GameObject fade = GameObject.Find("splash").transform.GetChild(0).gameObject;
+			Transform spin = GameObject.Find("splash").transform.GetChild(1);
+			Transform loading = UnityEngine.Object.FindObjectOfType<PlayerRegistrationScript>().m_loadingMain.transform;
 			EngineHost.Run(0.5f);
 			Assert.Equal(0.5f, fade.GetComponent<Image>().color.a, 1);
-			Assert.Equal(25f, spin.transform.eulerAngles.z, 0);
-			Assert.Equal(210f, loading.transform.eulerAngles.z, 0);
-			Assert.Equal(Vector3.zero, hint.transform.localPosition);
-
+			Assert.Equal(25f, spin.eulerAngles.z, 0);
+			Assert.Equal(210f, loading.eulerAngles.z, 0);
 			EngineHost.Run(0.6f);
 			Assert.False(fade.activeSelf);
-			Assert.Equal(0.8f, pulse.transform.localScale.x, 2);
-			EngineHost.Run(0.6f);
-			Assert.Equal(1.195f, play.transform.localScale.x, 2);
-			Assert.Equal(1f, pulse.transform.localScale.x, 2);
-			Assert.Equal(new Vector3(350, 100, 0), hint.transform.localPosition);
+
+			Assert.True(EngineHost.RunUntil(() => Application.loadedLevelName == "menuScene", 5f));
+			EngineHost.Frame();
+			Transform play = TestGame.Find<menuScript>("menuObj").menuPanel.transform.GetChild(0);
+			EngineHost.Run(1.7f);
+			Assert.Equal(1.195f, play.localScale.x, 2);
 			EngineHost.Run(0.9f);
-			Assert.Equal(1f, play.transform.localScale.x, 2);
+			Assert.Equal(1f, play.localScale.x, 2);
+
+			ObscuredPrefs.SetInt("currlevel", 1);
+			Application.LoadLevel("mainScene");
+			EngineHost.Frame();
+			tutorialScript tutorial = TestGame.Find<tutorialScript>("tutorial");
+			Assert.True(EngineHost.RunUntil(() => tutorial.getTutorial1State() == 3, 30f));
+			Assert.True(tutorial.tapObj.activeSelf);
+			EngineHost.Run(1.1f);
+			Assert.Equal(0.8f, tutorial.tapObj.transform.localScale.x, 2);
+			EngineHost.Run(0.6f);
+			Assert.Equal(1f, tutorial.tapObj.transform.localScale.x, 2);
+			for (int i = 0; i < 30 && tutorial.getTutorial1State() < 5; i++) TestGame.Tap();
+			Assert.True(EngineHost.RunUntil(() => tutorial.swipeObj.activeSelf, 10f));
+			EngineHost.Run(1.6f);
+			Assert.Equal(new Vector3(350, 100, 0), tutorial.swipeObj.transform.localPosition);
 			Assert.Empty(EngineHost.Exceptions);
 		}
 	}
