@@ -120,6 +120,10 @@ public class AdManager : AutoSingletonManager<AdManager> {
 
 	private void CheckVideoViewStatus()
 	{
+		if(mLastViewTime.Date!=DateTime.UtcNow.Date)
+		{
+			Reset();	// a new day: the daily totals start again
+		}
 		if(!isRewardAvialableForTheDay(ObscuredPrefs.GetInt("lastunlockedlevel")))
 		{
 			if(OnRewardedVideoStatusChanged!=null)

@@ -107,6 +107,7 @@ public class ContestManager : AutoSingletonManager<ContestManager>
 					{	
 						AutoSingletonManager<GameConfigManager>.Instance.ContestConfig = (Dictionary<String,object>)((Dictionary<String,object>)obj.m_data)["contest"];
 						m_contestDetails = (Dictionary<String,object>)((Dictionary<String,object>)obj.m_data)["contest"];
+						UpdateContestDetails();
 						remMins = Convert.ToInt32(contestData["remaining_time"]);
 						UpdateContestEndTime( remMins );
 						mainObj.GetComponent<maingamescript>().transform.GetChild(4).transform.GetChild(1).gameObject.GetComponent<contestScript>().resetContests();
@@ -381,7 +382,7 @@ public class ContestManager : AutoSingletonManager<ContestManager>
 		AutoSingletonManager<ServerInterface>.Instance.isExistInContestLeaderBoardList(mContestRegId, m_ContestId , (ServerResponse obj) => {
 			
 			DebugUtility.Log("HELLOe "+ obj.m_data);
-			foreach(var key in (Dictionary<string,object>)obj.m_data){
+			foreach(var key in obj.m_data as Dictionary<string,object> ?? new Dictionary<string,object>()){
 				DebugUtility.Log("faefe " + key.Key);
 			}
 			
@@ -390,7 +391,7 @@ public class ContestManager : AutoSingletonManager<ContestManager>
 				
 				DebugUtility.Log("SUCCESSFULLY ADDED TO CONTEST DOUBLE CHECKED ");
 				Dictionary<string, object> contestData = obj.m_data as Dictionary<string,object>;
-				bool availability = (bool) contestData["available"];
+				bool availability = contestData.ContainsKey("available") && (bool) contestData["available"];
 				retVal = availability;
 				callback(retVal);
 				

@@ -19,6 +19,7 @@ public class GZip : IDisposable {
 	public static void InitializeAndroidGZip()
 	{
 		AndroidJavaClass jc = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
+		jc.Dispose();
 		
 		AndroidJNI.AttachCurrentThread();
 		

@@ -706,10 +706,8 @@ public class GameConfigManager : AutoSingletonManager<GameConfigManager> // sing
 
             long ticks = lngSeconds * TimeSpan.TicksPerSecond;
             System.DateTime dateTime2 = new DateTime(dateTime.Ticks + ticks);
-            // Parsing server date and shifting it by a fixed +5:30 offset
-            TimeSpan utcTime = new TimeSpan(5, 30, 0);
-            // adding the offset
-            DateTime parsedDateTime = dateTime2.Add(utcTime);
+            // Parsing server date (UTC) into the device's local time
+            DateTime parsedDateTime = dateTime2.ToLocalTime();
 
             System.TimeSpan diff = now.Subtract(parsedDateTime);
             if(diff.TotalMinutes <=0)
@@ -718,8 +716,8 @@ public class GameConfigManager : AutoSingletonManager<GameConfigManager> // sing
                 long lngSeconds2 = (long)fromDate_seconds2;
                 long ticks2 = lngSeconds2 * TimeSpan.TicksPerSecond;
                 System.DateTime dateTime3 = new DateTime(dateTime.Ticks + ticks2);
-                // Parsing server date and shifting it by a fixed +5:30 offset
-                DateTime parsedDateTime2 = dateTime3.Add(utcTime);
+                // Parsing server date (UTC) into the device's local time
+                DateTime parsedDateTime2 = dateTime3.ToLocalTime();
                 System.TimeSpan diff2 = now.Subtract(parsedDateTime2);
                 if(diff2.TotalMinutes >= 0)
                 {
@@ -784,6 +782,7 @@ public class GameConfigManager : AutoSingletonManager<GameConfigManager> // sing
                                 finalMessage = messages[UnityEngine.Random.Range(0, messages.Count)].ToString();
                                 break;
                             }
+                            PlayerPrefs.SetInt("tweetFeedDisplayCount", count + 1);
                         }
                     }
                 }
@@ -1099,7 +1098,7 @@ public class GameConfigManager : AutoSingletonManager<GameConfigManager> // sing
         levelDataDict.Add("currlevel", ObscuredPrefs.GetInt("currlevel"));
         levelDataDict.Add("lastunlockedlevel", ObscuredPrefs.GetInt("lastunlockedlevel"));
 
-        for(int cntr =0; cntr < 60; cntr ++)
+        for(int cntr =0; cntr <= 60; cntr ++)
         {
             if(ObscuredPrefs.HasKey("levelcomplete"+cntr)==true )
             {
@@ -1195,7 +1194,7 @@ public class GameConfigManager : AutoSingletonManager<GameConfigManager> // sing
         ObscuredPrefs.SetInt("currlevel", Convert.ToInt32( levelDataDict["currlevel"] ));
         ObscuredPrefs.SetInt("lastunlockedlevel", Convert.ToInt32( levelDataDict["lastunlockedlevel"] ));
 
-        for(int cntr =0; cntr < 60; cntr ++)
+        for(int cntr =0; cntr <= 60; cntr ++)
         {
             if(levelDataDict.ContainsKey("levelcomplete" + cntr) == true)
             {

@@ -91,7 +91,7 @@ public class GameConfigUpdateManager : AutoSingletonManager<GameConfigUpdateMana
 						string key = entry.Key;
 						if (m_FingerPrintDict.ContainsKey(key)){
 							string value = entry.Value as string; //value is new FingerPrint in server
-							if(null != value)
+							if(null != value && value != m_FingerPrintDict[key] as string) //changed on the server
 							{
 								string fingerPrint = m_FingerPrintDict[key] as string; //current FingerPrint
 								updateList.Add(key);

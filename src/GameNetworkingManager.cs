@@ -41,8 +41,8 @@ public class GameNetworkingManager : AutoSingletonManager<GameNetworkingManager>
 	public void LogoutPlayer(string loginId) {
 		AutoSingletonManager<PRServerManager>.Instance.LogoutPlayer(loginId, OnLogoutPlayer);
 	}
-	public void ResetPassword(string loginId, string password, System.Action<ServerResponse> OnCompletionHandler) {
-		AutoSingletonManager<PRServerManager>.Instance.ResetPassword(loginId, password, OnCompletionHandler);
+	public void ResetPassword(string loginId, string password, string userOTP, System.Action<ServerResponse> OnCompletionHandler) {
+		AutoSingletonManager<PRServerManager>.Instance.ResetPassword(loginId, password, userOTP, OnCompletionHandler);
 	}
 
 	public void LoginConfig(string sessionID) 
@@ -78,20 +78,21 @@ public class GameNetworkingManager : AutoSingletonManager<GameNetworkingManager>
 	public void AddUserDetails(string loginId, string password, string userName, UserGender gender, string dateOfBirth, System.Action<ServerResponse> OnCompletionHandler) {
 		AutoSingletonManager<PRServerManager>.Instance.AddUserDetails(loginId, password, userName, gender, dateOfBirth, OnCompletionHandler);	
 	}
-	public void SetActivationStatus(string loginIdPhone, System.Action<ServerResponse> OnCompletionHandler) {
-		AutoSingletonManager<PRServerManager>.Instance.SetActivationStatus(loginIdPhone, OnCompletionHandler);
+	public void SetActivationStatus(string loginIdPhone, string userOTP, System.Action<ServerResponse> OnCompletionHandler) {
+		AutoSingletonManager<PRServerManager>.Instance.SetActivationStatus(loginIdPhone, userOTP, OnCompletionHandler);
 	}
 	
 	public void ForgotPassword(string playerID, System.Action<ServerResponse> OnCompletionHandler) {
 		AutoSingletonManager<PRServerManager>.Instance.ForgotPassword(playerID, OnCompletionHandler);
 	}
+	// The server checks the code (SetActivationStatus, ResetPassword): here only that one was entered.
 	public bool ValidateUserEnteredOTP(string userOTP) {
 		bool retValue = false;
 		
-		if(string.IsNullOrEmpty(userOTP) || string.IsNullOrEmpty(mOTP)) {
+		if(string.IsNullOrEmpty(userOTP)) {
 			retValue = false;	
 		}
-		else if(mOTP.Equals(userOTP)) {
+		else {
 			retValue = true;	
 		}
 		

@@ -54,6 +54,6 @@ public class GameUtilities
 
 	public static bool isGameObjectNull<T>(T obj)
 	{
-		return obj == null;
+		return obj == null || (obj is UnityEngine.Object && (obj as UnityEngine.Object) == null);
 	}
 }

@@ -264,7 +264,7 @@ public class LimitedTimeOffersManager : AutoSingletonManager<LimitedTimeOffersMa
 			}
 			
 			if (completionCallback != null) {
-				completionCallback.Invoke (true);
+				completionCallback.Invoke (response.m_status == eResponseStatus.Success);
 			}
 		}
 		);

@@ -7,12 +7,12 @@ public class MainGameRewardBtnScript : MonoBehaviour {
     public rewardsScript mRewardsScript;
 
 	// Use this for initialization
-	void Start () 
+	void Awake () 
     {
         mRewBtn = this.gameObject.GetComponent<Button>();
 	}
 	
-    void OnBecameVisible()
+    void OnEnable()
     {
         if (AdmobManager.Instance.IsVideoAdAvailable())
         {

@@ -27,7 +27,7 @@ public class PRServerManager : AutoSingletonManager<PRServerManager>
 
     #region Server Requests
 
-    public void RequestServer(ePRRequestMessageType msgType, Dictionary<string, object> msgData, Action<ServerResponse> completionHandler, bool hasData = true, bool isCompressed = false)
+    public void RequestServer(ePRRequestMessageType msgType, Dictionary<string, object> msgData, Action<ServerResponse> completionHandler, bool hasData = true, bool isCompressed = false, float timeOutPeriod = 0f)
     {
         WWWForm formResquest = new WWWForm();
         formResquest.AddField(PRConstants.kServerMessgeType, (int)msgType);
@@ -46,7 +46,7 @@ public class PRServerManager : AutoSingletonManager<PRServerManager>
             formResquest.AddField(PRConstants.kServerData, serializedData);
         }
 
-        StartCoroutine(RequestServer(formResquest, completionHandler, isCompressed));
+        StartCoroutine(RequestServer(formResquest, completionHandler, isCompressed, timeOutPeriod));
     }
 
     private Dictionary<string, object> GetCommonData(bool isCompressed = false)
@@ -75,7 +75,7 @@ public class PRServerManager : AutoSingletonManager<PRServerManager>
     }                                                 
 #pragma warning disable 0168 //Unity3d
 
-    private IEnumerator RequestServer(WWWForm formdata, Action<ServerResponse> completionHandler, bool isCompressed = false)
+    private IEnumerator RequestServer(WWWForm formdata, Action<ServerResponse> completionHandler, bool isCompressed = false, float timeOutPeriod = 0f)
     {
         yield return null; //workd around the unity3d error that occured n device build
         WWW httpRequest = new WWW(PRConstants.kServerBaseAddress, formdata);
@@ -86,7 +86,7 @@ public class PRServerManager : AutoSingletonManager<PRServerManager>
         {
             while (false == httpRequest.isDone)
             {
-                if (timeSinceRequest > m_timeOutPeriod)
+                if (timeSinceRequest > (timeOutPeriod > 0f ? timeOutPeriod : m_timeOutPeriod))
                 {
                     timeOut = true;
                     DebugUtility.Log("Error: timeOut"); 
@@ -105,6 +105,7 @@ public class PRServerManager : AutoSingletonManager<PRServerManager>
             DebugUtility.Log("ServerRequest: Time out");
             m_isNetworkAvailable = false;
 
+            httpRequest.Dispose();
             httpRequest = null;
         }
         else if (string.IsNullOrEmpty(httpRequest.error) == false)
@@ -161,6 +162,8 @@ public class PRServerManager : AutoSingletonManager<PRServerManager>
                 DebugUtility.Log("ServerRequest: Time out2");
             }
         }
+        if (httpRequest != null)
+            httpRequest.Dispose();
         completionHandler(response);
     }
 
@@ -193,6 +196,7 @@ public class PRServerManager : AutoSingletonManager<PRServerManager>
                 
             }
         }
+        testPing.Dispose();
     }
 
     #endregion
@@ -257,11 +261,12 @@ public class PRServerManager : AutoSingletonManager<PRServerManager>
         RequestServer(ePRRequestMessageType.Logout, dataDictionary, completionhandler, true, false);
     }
 
-    public void ResetPassword(string loginId, string password, Action<ServerResponse> completionhandler)
+    public void ResetPassword(string loginId, string password, string userOTP, Action<ServerResponse> completionhandler)
     {
         Dictionary<string, object> dataDictionary = new Dictionary<string, object>();
         dataDictionary.Add(PRConstants.kGameNetworkingLoginEmailOrPhone, loginId);
         dataDictionary.Add(PRConstants.kGameNetworkingPassword, password);
+        dataDictionary.Add(PRConstants.kGameNetworkingUserOTP, userOTP);
 
         RequestServer(ePRRequestMessageType.ResetPassword, dataDictionary, completionhandler, true, false);
     }
@@ -336,10 +341,11 @@ public class PRServerManager : AutoSingletonManager<PRServerManager>
         RequestServer(ePRRequestMessageType.AddUserDetails, dataDictionary, completionhandler, true, false);
     }
 
-    public void SetActivationStatus(string loginIdPhone, Action<ServerResponse> completionhandler)
+    public void SetActivationStatus(string loginIdPhone, string userOTP, Action<ServerResponse> completionhandler)
     {
         Dictionary<string, object> dataDictionary = new Dictionary<string, object>();
         dataDictionary.Add(PRConstants.kGameNetworkingLoginIDPhone, loginIdPhone);
+        dataDictionary.Add(PRConstants.kGameNetworkingUserOTP, userOTP);
 
         RequestServer(ePRRequestMessageType.SetActivationStatus, dataDictionary, completionhandler, true, false);
     }

@@ -192,7 +192,6 @@ public class PlayerRegistrationScript : MonoBehaviour
 
 		//Registration_Success
 		m_participate.onClick.AddListener(OnClickParticipate);
-		m_editEmail.onClick.AddListener(OnClickEditEmail);
 
 		//Login
 		m_login.onClick.AddListener(OnClickLogin);
@@ -244,7 +243,7 @@ public class PlayerRegistrationScript : MonoBehaviour
 			m_loadingMain.gameObject.SetActive(true);
 			OnValidNumber();
 		}
-		else if(string.IsNullOrEmpty(m_userID)==false && Regex.IsMatch(m_userID, @"\A(?:[a-z0-9!#$%&'*+/=?^_`{|}~-]+(?:\.[a-z0-9!#$%&'*+/=?^_`{|}~-]+)*@(?:[a-z0-9](?:[a-z0-9-]*[a-z0-9])?\.)+[a-z0-9](?:[a-z0-9-]*[a-z0-9])?)\Z"))
+		else if(string.IsNullOrEmpty(m_userID)==false && Regex.IsMatch(m_userID, @"\A(?:[a-z0-9!#$%&'*+/=?^_`{|}~-]+(?:\.[a-z0-9!#$%&'*+/=?^_`{|}~-]+)*@(?:[a-z0-9](?:[a-z0-9-]*[a-z0-9])?\.)+[a-z0-9](?:[a-z0-9-]*[a-z0-9])?)\Z", RegexOptions.IgnoreCase))
 		{
 			m_isEmailId = true;
 			Debug.Log("Valid Mail");
@@ -306,6 +305,7 @@ public class PlayerRegistrationScript : MonoBehaviour
 								}
 							}
 							m_loadingMain.gameObject.SetActive(false);
+							m_isInProgress = false;
 						});
 				}
 				else if(isPlayerActivated.m_status == eResponseStatus.Failure)
@@ -352,6 +352,7 @@ public class PlayerRegistrationScript : MonoBehaviour
 					Debug.Log("OnValidMail: PlayerEmailNOTActivated : failed response");
 				}
 			}
+			m_isInProgress = false;
 			m_loadingMain.gameObject.SetActive(false);
 		});
 	}
@@ -401,6 +402,7 @@ public class PlayerRegistrationScript : MonoBehaviour
 								}
 							}
 							m_loadingMain.gameObject.SetActive(false);
+							m_isInProgress = false;
 						});
 				}
 				else if(isPlayerActivated.m_status == eResponseStatus.Failure)
@@ -505,7 +507,7 @@ public class PlayerRegistrationScript : MonoBehaviour
 		{
 			m_isInProgress = true;
 			m_loadingVerifyPhone.gameObject.SetActive(true);
-			AutoSingletonManager<GameNetworkingManager>.Instance.SetActivationStatus(m_userID, (response)=>
+			AutoSingletonManager<GameNetworkingManager>.Instance.SetActivationStatus(m_userID, m_verificationCode.text, (response)=>
 			{
 				if(response != null)
 				{
@@ -525,6 +527,8 @@ public class PlayerRegistrationScript : MonoBehaviour
 					else
 					{
 						Debug.Log("On SetActivationStatus : activation falied");
+						m_incorrectCodeAlert.text = response.m_status == eResponseStatus.Failure ? "Incorrect verification code!" : "Unable to connect. Please check your Network and try again later.";
+						m_incorrectCodeAlert.gameObject.SetActive(true);
 					}
 				}
 				m_loadingVerifyPhone.gameObject.SetActive(false);
@@ -910,7 +914,7 @@ public class PlayerRegistrationScript : MonoBehaviour
 		if(m_isInProgress)
 			return;
 
-		if(m_forgot_vcInput.text != mOTP)
+		if(!AutoSingletonManager<GameNetworkingManager>.Instance.ValidateUserEnteredOTP(m_forgot_vcInput.text))
 		{
 			m_incorrectPasswodAlert.text = "Incorrect Verification Code!";
 			m_incorrectPasswodAlert.gameObject.SetActive(true); 
@@ -929,7 +933,7 @@ public class PlayerRegistrationScript : MonoBehaviour
 		{
 			m_isInProgress = true;
 			m_loadingForgotPassword.gameObject.SetActive(true);
-			AutoSingletonManager<GameNetworkingManager>.Instance.ResetPassword(m_userID, m_forgot_passwordInput.text,(response)=>
+			AutoSingletonManager<GameNetworkingManager>.Instance.ResetPassword(m_userID, m_forgot_passwordInput.text, m_forgot_vcInput.text, (response)=>
 			{
 				if(response != null )
 				{
@@ -939,15 +943,17 @@ public class PlayerRegistrationScript : MonoBehaviour
 						Debug.Log("Password reset success");
 						ObscuredPrefs.SetString("contestregid", m_userID);
 						m_contestScript.contestRegistrationComplete();
+						handleBackForBottom();
 					}
 					else
 					{
 						Debug.Log("Password reset failur");
+						m_incorrectPasswodAlert.text = response.m_status == eResponseStatus.Failure ? "Incorrect Verification Code!" : "Unable to connect. Please check your Network and try again later.";
+						m_incorrectPasswodAlert.gameObject.SetActive(true);
 					}
 				}
 				m_isInProgress = false;
 				m_loadingForgotPassword.gameObject.SetActive(false);
-				handleBackForBottom();
 			});
 		}
 	}

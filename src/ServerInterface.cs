@@ -6,9 +6,9 @@ using System.Collections.Generic;
 // The trailing bool some callers pass marks a request made in the background; the request is the same.
 public class ServerInterface : AutoSingletonManager<ServerInterface>
 {
-	private void Request(ePRRequestMessageType msgType, Dictionary<string, object> msgData, Action<ServerResponse> completionHandler)
+	private void Request(ePRRequestMessageType msgType, Dictionary<string, object> msgData, Action<ServerResponse> completionHandler, float timeOut = 0f)
 	{
-		AutoSingletonManager<PRServerManager>.Instance.RequestServer(msgType, msgData, completionHandler);
+		AutoSingletonManager<PRServerManager>.Instance.RequestServer(msgType, msgData, completionHandler, true, false, timeOut);
 	}
 
 	#region Store
@@ -129,7 +129,7 @@ public class ServerInterface : AutoSingletonManager<ServerInterface>
 
 	public void GetConfigFingerPrint(Action<ServerResponse> completionHandler, int timeOut, bool isBackground = false)
 	{
-		Request(ePRRequestMessageType.GetConfigFingerPrint, null, completionHandler);
+		Request(ePRRequestMessageType.GetConfigFingerPrint, null, completionHandler, timeOut);
 	}
 
 	public void GetOptimizedGameSettings(List<object> configNames, Action<ServerResponse> completionHandler, bool isBackground = false)

@@ -110,7 +110,7 @@ public class startScript : MonoBehaviour {
 
 
 		// load scene after 5 second pause + check that models is loaded
-		if(startTimer >= 5.0f && mainObj.GetComponent<maingamescript>().getAssetBundleLoaded()){
+		if(startTimer >= 5.0f && (mainObj == null || mainObj.GetComponent<maingamescript>().getAssetBundleLoaded())){
 			Application.LoadLevel("menuScene");
 		}else{//wait
 			startTimer += Time.deltaTime;

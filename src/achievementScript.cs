@@ -317,12 +317,12 @@ public class achievementScript : MonoBehaviour {
 			}
 		case 32:
 			int starCount = 0;
-			for (int i = 0; i < 45; i++) {				
+			for (int i = 1; i <= 60; i++) {				
 				if (ObscuredPrefs.GetInt ("starcomplete" + i)==3) {
 					starCount++;
 				}
 			}
-			return (starCount / 45f);
+			return (starCount / 60f);
 		default:
 			return 1;
 
@@ -484,14 +484,16 @@ public class achievementScript : MonoBehaviour {
 				starCount++;
 			}
 		}
-		if (starCount == 60) {
-			ObscuredPrefs.SetInt ("ACHV32", 1);
-			triggerAchv (32);
+		if (ObscuredPrefs.GetInt ("ACHV32") == 0 && ObscuredPrefs.GetInt ("ACHVSHOWN32")==0) {
+			if (starCount == 60) {
+				ObscuredPrefs.SetInt ("ACHV32", 1);
+				triggerAchv (32);
 
-			mainObj.GetComponent<maingamescript> ().incrementAchievement (31, 60);
-		} else if (starCount > ObscuredPrefs.GetInt ("lastStarCount", 0)) {
-			mainObj.GetComponent<maingamescript> ().incrementAchievement (31, starCount - ObscuredPrefs.GetInt ("lastStarCount", 0));
-			ObscuredPrefs.SetInt ("lastStarCount", starCount);
+				mainObj.GetComponent<maingamescript> ().incrementAchievement (31, 60);
+			} else if (starCount > ObscuredPrefs.GetInt ("lastStarCount", 0)) {
+				mainObj.GetComponent<maingamescript> ().incrementAchievement (31, starCount - ObscuredPrefs.GetInt ("lastStarCount", 0));
+				ObscuredPrefs.SetInt ("lastStarCount", starCount);
+			}
 		}
 
 		if (ObscuredPrefs.GetInt ("ACHV21") == 0 && ObscuredPrefs.GetInt ("ACHVSHOWN21")==0) {

@@ -376,7 +376,7 @@ public class camScript : MonoBehaviour
             levelNumText.text = ""+(ObscuredPrefs.GetInt("AIUPGINDEX") + 1);
             if(playerObj.GetComponent<spriteAnimScript>().renderObj != null)
                 playerObj.GetComponent<spriteAnimScript>().renderObj.transform.localPosition = new Vector3(-100.0f, -0.789f, 0.0f);
-            transform.LookAt(new Vector3(opponentObj.transform.position.x,playerObj.transform.position.y+0.5f,playerObj.transform.position.z)); 
+            transform.LookAt(new Vector3(opponentObj.transform.position.x,opponentObj.transform.position.y+0.5f,opponentObj.transform.position.z)); 
             if(opponentObj.GetComponent<spriteAnimScript>().renderObj != null)
                 opponentObj.GetComponent<spriteAnimScript>().renderObj.transform.localPosition = new Vector3(-0.021f, -0.789f, -0.297f);
         }

@@ -31,9 +31,9 @@ public class freeOfferScript : MonoBehaviour {
 	}
 	
 	public void ShowFreeOfferPackDialog(object details) {
-		LeanTween.moveLocal(mOfferPackObj,new Vector3(0f,0f,0f),0.5f).setEase(LeanTweenType.easeInQuad);
-		
 		SetOfferDetails(details);
+		
+		LeanTween.moveLocal(mOfferPackObj,new Vector3(0f,0f,0f),0.5f).setEase(LeanTweenType.easeInQuad);
 		
 	}
 	

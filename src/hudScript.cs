@@ -395,7 +395,7 @@ public class hudScript : MonoBehaviour
 			}
 
 			if (_count > 12) {
-				comboFill.GetComponent<Image>().fillAmount = (_count - 11.0f) / 6.0f;
+				comboFill.GetComponent<Image>().fillAmount = (_count - 13.0f) / 6.0f;
 			}
 
 			if (s3 <= currlevel) {

@@ -328,7 +328,7 @@ public class logicScript : MonoBehaviour {
 			// instantiate the opponent model
 			opponentObj.GetComponent<spriteAnimScript>().renderObj = (GameObject)Instantiate(bundle.LoadAsset(AssetName));
 
-			playerObj.GetComponent<spriteAnimScript>().setAIEnabled(true);
+			opponentObj.GetComponent<spriteAnimScript>().setAIEnabled(true);
 			opponentObj.GetComponent<spriteAnimScript>().setModelType(modelTypeAI);
 			opponentObj.GetComponent<spriteAnimScript>().renderObj.transform.parent = 
 				opponentObj.GetComponent<spriteAnimScript>().transform;

@@ -17,7 +17,7 @@ public class maingamescript : MonoBehaviour
 
 	private static maingamescript instance;
 	private DateTime onQuitDateTime;
-	private float fuelPanelOffset = -Screen.height * 0.75f;
+	private float fuelPanelOffset;
 	public static int fuelCount, profile_curr_day, profile_curr_month, profile_curr_year, profile_curr_hour, profile_curr_min, profile_curr_sec;
 	private DateTime profile_DateTime;
 	public static float currFuelTimer = 360.0f;
@@ -136,6 +136,7 @@ public class maingamescript : MonoBehaviour
 	};
 
 	void Start(){
+		fuelPanelOffset = -Screen.height * 0.75f;
 		if (instance) {
 			Destroy(this.gameObject);
 			return;
@@ -392,6 +393,7 @@ public class maingamescript : MonoBehaviour
 			getInvitableFriends(null,(object)Json.jsonDecode(_www.text));
 			friendsNextPage = false;
 		}
+		_www.Dispose();
 	}
 	
 	public void checkForLowEnd () {
@@ -875,6 +877,7 @@ public class maingamescript : MonoBehaviour
 			_www.LoadImageIntoTexture(tmpProfilePic);
 			player_profile_pic = Sprite.Create(tmpProfilePic, new Rect(0, 0, tmpProfilePic.width, tmpProfilePic.height), new Vector2(0.5f, 0.5f));
 		}
+		_www.Dispose();
 	}
 
 	private void finishedSharingEvent(string errorOrNull){
@@ -1284,6 +1287,7 @@ public class maingamescript : MonoBehaviour
 						fbHighScoresObj.transform.GetChild (4).gameObject.SetActive (true);
 						for(int i=0;i<highScoreFriendsPanel.transform.childCount;i++){
 							highScoreFriendsPanel.transform.GetChild(i).gameObject.SetActive(false);
+							Destroy(highScoreFriendsPanel.transform.GetChild(i).gameObject);
 						}
 						highScoreFriendsPanel.transform.DetachChildren();
 						
@@ -1351,6 +1355,7 @@ public class maingamescript : MonoBehaviour
 			fbHighScoresObj.transform.GetChild (4).gameObject.SetActive (false);
 			for(int i=0;i<highScoreFriendsPanel.transform.childCount;i++){
 				highScoreFriendsPanel.transform.GetChild(i).gameObject.SetActive(false);
+				Destroy(highScoreFriendsPanel.transform.GetChild(i).gameObject);
 			}
 			highScoreFriendsPanel.transform.DetachChildren();
 			
@@ -1442,6 +1447,7 @@ public class maingamescript : MonoBehaviour
 						DebugUtility.Log ("All Gifts Retrieved:"+gfItems.Count);
 						for(int i=0;i<giftPanel.transform.childCount;i++){
 							giftPanel.transform.GetChild(i).gameObject.SetActive(false);
+							Destroy(giftPanel.transform.GetChild(i).gameObject);
 						}
 						giftPanel.transform.DetachChildren();
 						
@@ -1486,8 +1492,9 @@ public class maingamescript : MonoBehaviour
 							string obj_id = tempItems.obj_id;
 							tmpplayerid = tempItems.from.fid;
 							int currPtr = ppos;
+							GameObject currMsg = null;
 							int currItemState = tempItems.item_state;
-							giftMsgs[ppos] = Instantiate(giftObj) as GameObject;
+							giftMsgs[ppos] = currMsg = Instantiate(giftObj) as GameObject;
 							tmpplayername = tempItems.from.name;
 							tmpplayerid = tempItems.from.fid;
 							DebugUtility.Log("Id"+ppos+"::"+obj_id+"::"+tmpplayerid+"::"+tmpplayername+"::"+currItemState);
@@ -1512,7 +1519,7 @@ public class maingamescript : MonoBehaviour
 							}
 							giftMsgs[ppos].transform.GetChild(4).gameObject.SetActive(false);
 							giftMsgs[ppos].transform.GetChild (5).GetComponent<Button> ().onClick.AddListener (()=> {
-								giftTickClicked(currPtr);
+								giftTickClicked(Array.IndexOf(giftMsgs, currMsg));
 							});
 							if(friendIDs.IndexOf(tmpplayerid)!=-1){
 								giftMsgs[ppos].transform.GetChild(6).GetComponent<Image>().sprite = friendProfilePics[friendIDs.IndexOf(tmpplayerid)];
@@ -1633,10 +1640,12 @@ public class maingamescript : MonoBehaviour
 		for(int i=ObscuredPrefs.GetInt("TotalGifts")-1;i>=0;i--){
 			if(giftMsgs[i].transform.GetChild (4).gameObject.activeSelf){
 				Destroy(giftMsgs[i]);
+				Array.Copy(giftMsgs, i + 1, giftMsgs, i, giftMsgs.Length - i - 1);
 				gfItems.RemoveAt(i);
 				DebugUtility.Log("Removing Gift::"+gfItems.Count);
 			}
 		}
+		Array.Resize(ref giftMsgs, gfItems.Count);
 
 		ObscuredPrefs.SetInt("TotalGifts", gfItems.Count);
 		fbMessagesNotificationObj.transform.GetChild (10).GetComponent<Text> ().text = ""+ObscuredPrefs.GetInt ("TotalGifts");

@@ -78,6 +78,7 @@ public class rewardsScript : MonoBehaviour {
 		mCenterEnergyImageObj.SetActive(false);
 		mRewardEnergyObj.SetActive(false);
 		
+		mTotalCoinsObj.SetActive(true);
 		mCenterCoinImageObj.SetActive(true);
 		mRewardCoinObj.SetActive(true);
 		
@@ -85,6 +86,7 @@ public class rewardsScript : MonoBehaviour {
 	}
 	
 	private void ShowRewardEnergy(int rewardedEnergy) {
+		mTotalEnergyObj.SetActive(true);
 		mCenterEnergyImageObj.SetActive(true);
 		mRewardEnergyObj.SetActive(true);
 		

@@ -85,6 +85,8 @@ public class soundScript : MonoBehaviour {
 
     public void resumeBGMusic()
     {
+        if (mainObj != null && mainObj.GetComponent<maingamescript>().settings_music == false)
+            return;
         audio_music.Play();
         audio_crowdloop.Play();
     }
@@ -114,8 +116,6 @@ public class soundScript : MonoBehaviour {
 	public void stopVictoryMusic()
 	{
         if (mainObj == null)
-            return;
-        if (mainObj.GetComponent<maingamescript>().settings_music == false)
             return;
 		audio_victorymusic.Stop ();
 	}

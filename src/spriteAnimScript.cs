@@ -643,10 +643,13 @@ public class spriteAnimScript : MonoBehaviour
 		}
 		if (_action == spriteAnimScript.FightAction.KICK1)
 		{
-			dictionary.Clear();
-			s = "Level_" + ObscuredPrefs.GetInt("currlevel").ToString("D3");
-			dictionary.Add("KICK", s);
-			Apsalar.SendEvent(dictionary, "GD - Play Details");
+			if (!AIEnabled)
+			{
+				dictionary.Clear();
+				s = "Level_" + ObscuredPrefs.GetInt("currlevel").ToString("D3");
+				dictionary.Add("KICK", s);
+				Apsalar.SendEvent(dictionary, "GD - Play Details");
+			}
 			if (modelType == 0)
 			{
 				if (playerAtk3AnimIndex == 0)
@@ -679,19 +682,25 @@ public class spriteAnimScript : MonoBehaviour
 		}
 		if (_action == spriteAnimScript.FightAction.KICK2)
 		{
-			dictionary.Clear();
-			s = "Level_" + ObscuredPrefs.GetInt("currlevel").ToString("D3");
-			dictionary.Add("KICK", s);
-			Apsalar.SendEvent(dictionary, "GD - Play Details");
+			if (!AIEnabled)
+			{
+				dictionary.Clear();
+				s = "Level_" + ObscuredPrefs.GetInt("currlevel").ToString("D3");
+				dictionary.Add("KICK", s);
+				Apsalar.SendEvent(dictionary, "GD - Play Details");
+			}
 			renderObj.GetComponent<Animator>().CrossFade("attack2", 0.1f, -1, 0.1f);
 			fightAnimInProgress = true;
 		}
 		if (_action == spriteAnimScript.FightAction.BLOCK)
 		{
-			dictionary.Clear();
-			s = "Level_" + ObscuredPrefs.GetInt("currlevel").ToString("D3");
-			dictionary.Add("BLOCK", s);
-			Apsalar.SendEvent(dictionary, "GD - Play Details");
+			if (!AIEnabled)
+			{
+				dictionary.Clear();
+				s = "Level_" + ObscuredPrefs.GetInt("currlevel").ToString("D3");
+				dictionary.Add("BLOCK", s);
+				Apsalar.SendEvent(dictionary, "GD - Play Details");
+			}
 			renderObj.GetComponent<Animator>().CrossFade("bodyblock", 0.05f, -1, 0f);
 		}
 		if (_action == spriteAnimScript.FightAction.DIE)
@@ -1687,7 +1696,6 @@ public class spriteAnimScript : MonoBehaviour
 				actionTimer = 0f;
 				checkForRotate();
 				hurtStatus = false;
-				opponentObj.GetComponent<spriteAnimScript>().triggerHurt();
 				triggerFightState = 0f;
 				actionStatus = true;
 				actionTimer = 0f;
@@ -2143,7 +2151,7 @@ public class spriteAnimScript : MonoBehaviour
 			{
 				firstatktimer += Time.deltaTime;
 			}
-			if (firstatktimer >= 0.5f && !dooncefirstattack)
+			if (firstatktimer >= firstatkMaxTime && !dooncefirstattack)
 			{
 				dooncefirstattack = true;
 				if (AIEnabled && logicObj.GetComponent<logicScript>().getTutorialStatus() == 0)

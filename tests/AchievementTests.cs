@@ -64,6 +64,9 @@ public class AchievementTests
 			for (int level = 1; level <= 60; level++) ObscuredPrefs.SetInt("starcomplete" + level, 3);
 			list.checkAchievementsForMap();
 			Assert.Equal(1, ObscuredPrefs.GetInt("ACHV32"));
+			list.checkAchievementsForMap();
+			EngineHost.Frame();
+			Assert.Equal(60, PlayGameServices.Steps["CgkIn-fEjPYfEAIQHw"]);
 			Assert.Empty(EngineHost.Exceptions);
 		}
 	}

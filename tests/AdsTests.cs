@@ -68,6 +68,10 @@ public class AdsTests
 			SavedAdDay(DateTime.UtcNow.AddMinutes(-10), 0, 0, 5);
 			TestGame.StartFight(3);
 			Assert.False(TestGame.Find<logicScript>("logic").enrergyBtn.interactable);
+			// midnight passes while the game runs (the clock read as the day before's last view)
+			typeof(AdManager).GetField("mLastViewTime", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(AdManager.Instance, DateTime.UtcNow.AddDays(-1));
+			EngineHost.Frame();
+			Assert.True(TestGame.Find<logicScript>("logic").enrergyBtn.interactable);
 			Assert.Empty(EngineHost.Exceptions);
 		}
 		using (new TestGame())

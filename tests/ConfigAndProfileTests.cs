@@ -1,3 +1,4 @@
+using System;
 using System.IO;
 using System.Text.Json.Nodes;
 using CodeStage.AntiCheat.ObscuredTypes;
@@ -21,12 +22,16 @@ public class ConfigAndProfileTests
 			Assert.Equal("{\"ad_disable_amount\":250}", File.ReadAllText(Path.Combine(game.DataPath, "game_settings.json")));
 			JsonNode saved = JsonNode.Parse(File.ReadAllText(Path.Combine(game.DataPath, "configFingerPrint.json")));
 			Assert.Equal(SultanServer.GameServer.Fingerprint(server.Configs["game_settings"]), (string)saved["game_settings"]);
+			string location = Path.Combine(game.DataPath, "location_config.json");
+			DateTime old = new DateTime(2000, 1, 1, 0, 0, 0, DateTimeKind.Utc);
+			File.SetLastWriteTimeUtc(location, old);
 
 			server.Configs["game_settings"] = "{\"ad_disable_amount\": 400}";
 			EngineHost.Start("startScene");
 			EngineHost.Run(2f);
 			Assert.Equal(400, GameConfigManager.Instance.getAdDisableAmount());
 			Assert.Equal("{\"ad_disable_amount\":400}", File.ReadAllText(Path.Combine(game.DataPath, "game_settings.json")));
+			Assert.Equal(old, File.GetLastWriteTimeUtc(location));
 			Assert.Empty(EngineHost.Exceptions);
 		}
 	}
@@ -64,11 +69,13 @@ public class ConfigAndProfileTests
 			TestGame.Find<maingamescript>("mainobj").loginFacebook();
 			EngineHost.Run(1f);
 			Assert.Equal(Prime31.Facebook.PlayerId, ObscuredPrefs.GetString("FB_ID"));
+			ObscuredPrefs.SetInt("starcomplete60", 3);
 			EngineHost.Pause(true);
 			EngineHost.Pause(false);
 			EngineHost.Run(1f);
 			string progress = (string)JsonNode.Parse(SultanServer.GameServer.Decompress(server.Profiles[Prime31.Facebook.PlayerId]))["progress_data"];
 			Assert.Equal(7, (int)JsonNode.Parse(progress)["lastunlockedlevel"]);
+			Assert.Equal(3, (int)JsonNode.Parse(progress)["starcomplete60"]);
 			Assert.Single(server.Profiles);
 			Assert.Empty(EngineHost.Exceptions);
 		}

@@ -62,9 +62,16 @@ public class ContestTests
 			GiveContest(server, 8, Goal(1, 60, 2, 4, 50, 1), 120);
 			EnterMenu();
 			Assert.Equal(8, ObscuredPrefs.GetInt("currentcontest_id"));
+			Assert.Equal(8, ContestManager.Instance.getUserContestId());
 			Assert.Equal(0, ObscuredPrefs.GetInt("contestLevels"));
 			Assert.Equal(0, ObscuredPrefs.GetInt("ContestActivated"));
 			Assert.Equal(Vector3.zero, contest.contestActivatedObj.transform.localPosition);
+
+			server.Stop();
+			bool? listed = null;
+			ContestManager.Instance.isAlreadyAddedToContestLeaderboardList(added => listed = added);
+			EngineHost.Run(1f);
+			Assert.False(listed);
 			Assert.Empty(EngineHost.Exceptions);
 		}
 	}

@@ -129,6 +129,32 @@ public class FightTests
 	}
 
 	[Fact]
+	public void HoldingBlockPastTheCutoffLetsTheAISpecialHurtOnce()
+	{
+		using (new TestGame("startScene"))
+		{
+			Fight(6);
+			Input.SetMouse(TestGame.Centre, true);
+			int hurts = 0, afterCut = 0;
+			float health = Player.getHealth();
+			for (int i = 0; i < 600 && afterCut < 90; i++)
+			{
+				EngineHost.Frame();
+				if (EngineHost.Logs.Exists(l => l.StartsWith("AI - disable block")))
+				{
+					afterCut++;
+					if (Player.getHealth() < health) hurts++;
+				}
+				health = Player.getHealth();
+			}
+			Input.SetMouse(TestGame.Centre, false);
+			Assert.Equal(90, afterCut);
+			Assert.Equal(1, hurts);
+			Assert.Empty(EngineHost.Exceptions);
+		}
+	}
+
+	[Fact]
 	public void AWonFightPaysAndUnlocksTheNextLevelALostOneUnlocksNothing()
 	{
 		using (new TestGame("startScene"))

@@ -177,6 +177,12 @@ public class HubTests
 			Assert.Equal(3L, InterstitialsSeen(config));
 			Assert.Equal(installed, config.GetAppInstallTime());
 			Assert.InRange(config.GetRevivalFactor(), 0.0999f, 0.1901f);
+
+			long now = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+			config.TweetFeedsDetails = (Dictionary<string, object>)MiniJSON.Json.Deserialize("{\"feeds\": [{\"from_date\": " + (now - 86400) + ", \"to_date\": " + (now + 86400) + ", \"locations\": [5], \"levels\": [4], \"interval\": 2, \"messages\": [\"Won!\"]}]}");
+			string[] feeds = new string[4];
+			for (int i = 0; i < 4; i++) feeds[i] = config.getTweetFeedForLocation(GameLocations.eLevelComplete, 4);
+			Assert.Equal(new[] { "Won!", "", "Won!", "" }, feeds);
 			Assert.Empty(EngineHost.Exceptions);
 		}
 	}

@@ -8,7 +8,7 @@ using Xunit;
 
 public class RegistrationTests
 {
-	const string Phone = "9876543210", Mail = "player@sultan.example";
+	const string Phone = "9876543210", Mail = "Player@Sultan.example";
 
 	// As the player does: a contest is on, the menu shows its activation screen, the player taps it.
 	static PlayerRegistrationScript OpenRegistration(GameServer server)
@@ -147,6 +147,7 @@ public class RegistrationTests
 			Registered(server, Mail);
 			PlayerRegistrationScript reg = OpenRegistration(server);
 			Continue(reg, Mail);
+			Assert.False(reg.m_invalidMailIDAlert.gameObject.activeSelf);
 			reg.m_passwordInput.text = "secret2";
 			Press(reg.m_login);
 			Assert.True(reg.m_incorrectPasswordAlert.gameObject.activeSelf);
@@ -175,6 +176,7 @@ public class RegistrationTests
 			Press(reg.m_confirm);
 			Assert.Equal("Incorrect Verification Code!", reg.m_incorrectPasswodAlert.text);
 			Assert.Equal("secret1", server.Players[Phone].Password);
+			Assert.True(reg.m_isRegWindowOpen);
 			reg.m_forgot_vcInput.text = server.Players[Phone].Otp;
 			Press(reg.m_confirm);
 			Assert.Equal("newpass1", server.Players[Phone].Password);

@@ -191,6 +191,38 @@ public class SocialTests
 	}
 
 	[Fact]
+	public void GiftsLeftInTheInboxAreTickedAndAcceptedByTheirOwnRows()
+	{
+		using (var server = TestGame.StartServer())
+		using (new TestGame("startScene", server.Url))
+		{
+			Friends("Ann", "Bob", "Cid");
+			server.SocialItems.Add(new SocialItem { ObjId = "a", FromId = "f1", FromName = "Ann", ToId = Me, ToName = "Sultan Player" });
+			server.SocialItems.Add(new SocialItem { ObjId = "b", FromId = Me, FromName = "Sultan Player", ToId = "f2", ToName = "Bob", State = 1 });
+			server.SocialItems.Add(new SocialItem { ObjId = "c", FromId = "f3", FromName = "Cid", ToId = Me, ToName = "Sultan Player" });
+			Login();
+			Transform[] rows = Main.giftPanel.transform.Cast<Transform>().ToArray();
+			Assert.Equal("CID NEEDS ENERGY TO PLAY.", TextOf(rows[2], 2));
+			int fuel = Main.getFuelCount();
+			Main.handleFBMessagesNotification();
+			rows[1].GetChild(5).GetComponent<Button>().Press();
+			rows[2].GetChild(5).GetComponent<Button>().Press();
+			Main.acceptGifts();
+			EngineHost.Run(1f);
+			Assert.Equal(new[] { 1, 1, 0 }, server.SocialItems.Select(i => i.State));
+
+			Main.handleFBMessagesNotification();
+			rows[1].GetChild(5).GetComponent<Button>().Press();
+			Main.acceptGifts();
+			EngineHost.Run(1f);
+			Assert.Equal(new[] { 1, 1, 1 }, server.SocialItems.Select(i => i.State));
+			Assert.Equal(fuel, Main.getFuelCount());
+			Assert.Equal(1, ObscuredPrefs.GetInt("TotalGifts"));
+			Assert.Empty(EngineHost.Exceptions);
+		}
+	}
+
+	[Fact]
 	public void FriendsHighScoresShowThePlayerAmongThem()
 	{
 		using (var server = TestGame.StartServer())

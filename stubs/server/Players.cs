@@ -1,6 +1,7 @@
 // Stand-in for the game's backend, registration part (PRServerManager's messages): players by phone or
-// e-mail, the OTPs it "sends" (no SMS or e-mail here, so the OTP is in the reply), activation, details,
-// passwords, session tokens; and the devices' push tokens.
+// e-mail, the OTPs it "sends" (no SMS or e-mail here: the code is printed on the server's console, never put
+// in a reply), activation and password reset against the code the player enters, details, passwords,
+// session tokens; and the devices' push tokens.
 using System;
 using System.Collections.Generic;
 using System.Text.Json.Nodes;
@@ -38,7 +39,14 @@ namespace SultanServer
 		static JsonObject SendOtp(Player player)
 		{
 			player.Otp = Random.Shared.Next(100000, 1000000).ToString();
-			return new JsonObject { ["otp"] = player.Otp };
+			Console.WriteLine("code sent to " + player.Id + ": " + player.Otp);
+			return null;
+		}
+
+		static void CheckOtp(Player player, JsonObject data)
+		{
+			if (player.Otp == null || player.Otp != Text(data, "otp"))
+				throw new Refusal("wrong code for " + player.Id);
 		}
 
 		JsonObject NewSession(Player player)
@@ -79,12 +87,10 @@ namespace SultanServer
 			return null;
 		}
 
-		// The request carries no code: the game checks the code it was sent before asking.
 		JsonObject SetActivationStatus(JsonObject data)
 		{
 			Player player = Find(Required(data, "phone"));
-			if (player.Otp == null)
-				throw new Refusal("no code was sent to " + player.Id);
+			CheckOtp(player, data);
 			player.Activated = true;
 			return null;
 		}
@@ -131,6 +137,7 @@ namespace SultanServer
 			Player player = Find(Required(data, "email_or_phone"));
 			if (!player.ResettingPassword)
 				throw new Refusal("no recovery code was sent to " + player.Id);
+			CheckOtp(player, data);
 			player.Password = Required(data, "password");
 			player.ResettingPassword = false;
 			return NewSession(player);
