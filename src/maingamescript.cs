@@ -1491,7 +1491,6 @@ public class maingamescript : MonoBehaviour
 							GiftItems tempItems = gfItems[j];
 							string obj_id = tempItems.obj_id;
 							tmpplayerid = tempItems.from.fid;
-							int currPtr = ppos;
 							GameObject currMsg = null;
 							int currItemState = tempItems.item_state;
 							giftMsgs[ppos] = currMsg = Instantiate(giftObj) as GameObject;
