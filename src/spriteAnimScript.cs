@@ -308,7 +308,7 @@ public class spriteAnimScript : MonoBehaviour
 
 	public void setAIType(int _index)
 	{
-		int num = UnityEngine.Random.Range(0, 12);
+		int unusedRoll = UnityEngine.Random.Range(0, 12);
 		AILEVEL = _index;
 		if (AILEVEL == 1)
 		{
@@ -393,16 +393,16 @@ public class spriteAnimScript : MonoBehaviour
 			ai_spatkAnimProgressTimer = 0f;
 			aiatktime = 0f;
 			UnityEngine.Camera.main.GetComponent<camScript>().triggerZoomIn();
-			int num = UnityEngine.Random.Range(0, 10);
-			if (num <= 3)
+			int specialRoll = UnityEngine.Random.Range(0, 10);
+			if (specialRoll <= 3)
 			{
 				setAction(spriteAnimScript.FightAction.SPECIAL1);
 			}
-			if (num > 3 && num <= 6)
+			if (specialRoll > 3 && specialRoll <= 6)
 			{
 				setAction(spriteAnimScript.FightAction.SPECIAL2);
 			}
-			else if (num > 6)
+			else if (specialRoll > 6)
 			{
 				setAction(spriteAnimScript.FightAction.SPECIAL3);
 			}
@@ -477,17 +477,17 @@ public class spriteAnimScript : MonoBehaviour
 		{
 			return;
 		}
-		float d = 0.025f;
+		float moveStep = 0.025f;
 		opponentPos = opponentObj.transform.position;
 		if (AIEnabled)
 		{
-			base.transform.position -= base.transform.right * d;
-			opponentObj.transform.position -= opponentObj.transform.right * d;
+			base.transform.position -= base.transform.right * moveStep;
+			opponentObj.transform.position -= opponentObj.transform.right * moveStep;
 		}
 		else
 		{
-			base.transform.position += base.transform.right * d;
-			opponentObj.transform.position += opponentObj.transform.right * d;
+			base.transform.position += base.transform.right * moveStep;
+			opponentObj.transform.position += opponentObj.transform.right * moveStep;
 		}
 	}
 
@@ -534,9 +534,9 @@ public class spriteAnimScript : MonoBehaviour
 
 	private void setAction(spriteAnimScript.FightAction _action)
 	{
-		Dictionary<string, object> dictionary = new Dictionary<string, object>();
+		Dictionary<string, object> attributes = new Dictionary<string, object>();
 		float speed = 1.2f;
-		string s;
+		string levelName;
 		int modeltype = 1;
 		if (renderObj == null)
 		{
@@ -555,10 +555,10 @@ public class spriteAnimScript : MonoBehaviour
 		{
 			if (!AIEnabled)
 			{
-				dictionary.Clear();
-				s = "Level_" + ObscuredPrefs.GetInt("currlevel").ToString("D3");
-				dictionary.Add("PUNCH", s);
-				Apsalar.SendEvent(dictionary, "GD - Play Details");
+				attributes.Clear();
+				levelName = "Level_" + ObscuredPrefs.GetInt("currlevel").ToString("D3");
+				attributes.Add("PUNCH", levelName);
+				Apsalar.SendEvent(attributes, "GD - Play Details");
 			}
 			if (modelType == 0)
 			{
@@ -598,10 +598,10 @@ public class spriteAnimScript : MonoBehaviour
 		{
 			if (!AIEnabled)
 			{
-				dictionary.Clear();
-				s = "Level_" + ObscuredPrefs.GetInt("currlevel").ToString("D3");
-				dictionary.Add("PUNCH", s);
-				Apsalar.SendEvent(dictionary, "GD - Play Details");
+				attributes.Clear();
+				levelName = "Level_" + ObscuredPrefs.GetInt("currlevel").ToString("D3");
+				attributes.Add("PUNCH", levelName);
+				Apsalar.SendEvent(attributes, "GD - Play Details");
 			}
 			if (modelType == 0)
 			{
@@ -645,10 +645,10 @@ public class spriteAnimScript : MonoBehaviour
 		{
 			if (!AIEnabled)
 			{
-				dictionary.Clear();
-				s = "Level_" + ObscuredPrefs.GetInt("currlevel").ToString("D3");
-				dictionary.Add("KICK", s);
-				Apsalar.SendEvent(dictionary, "GD - Play Details");
+				attributes.Clear();
+				levelName = "Level_" + ObscuredPrefs.GetInt("currlevel").ToString("D3");
+				attributes.Add("KICK", levelName);
+				Apsalar.SendEvent(attributes, "GD - Play Details");
 			}
 			if (modelType == 0)
 			{
@@ -684,10 +684,10 @@ public class spriteAnimScript : MonoBehaviour
 		{
 			if (!AIEnabled)
 			{
-				dictionary.Clear();
-				s = "Level_" + ObscuredPrefs.GetInt("currlevel").ToString("D3");
-				dictionary.Add("KICK", s);
-				Apsalar.SendEvent(dictionary, "GD - Play Details");
+				attributes.Clear();
+				levelName = "Level_" + ObscuredPrefs.GetInt("currlevel").ToString("D3");
+				attributes.Add("KICK", levelName);
+				Apsalar.SendEvent(attributes, "GD - Play Details");
 			}
 			renderObj.GetComponent<Animator>().CrossFade("attack2", 0.1f, -1, 0.1f);
 			fightAnimInProgress = true;
@@ -696,10 +696,10 @@ public class spriteAnimScript : MonoBehaviour
 		{
 			if (!AIEnabled)
 			{
-				dictionary.Clear();
-				s = "Level_" + ObscuredPrefs.GetInt("currlevel").ToString("D3");
-				dictionary.Add("BLOCK", s);
-				Apsalar.SendEvent(dictionary, "GD - Play Details");
+				attributes.Clear();
+				levelName = "Level_" + ObscuredPrefs.GetInt("currlevel").ToString("D3");
+				attributes.Add("BLOCK", levelName);
+				Apsalar.SendEvent(attributes, "GD - Play Details");
 			}
 			renderObj.GetComponent<Animator>().CrossFade("bodyblock", 0.05f, -1, 0f);
 		}
@@ -731,10 +731,10 @@ public class spriteAnimScript : MonoBehaviour
 		{
 			if (!AIEnabled)
 			{
-				dictionary.Clear();
-				s = "Level_" + ObscuredPrefs.GetInt("currlevel").ToString("D3");
-				dictionary.Add("SPECIAL 1", s);
-				Apsalar.SendEvent(dictionary, "GD - Play Details");
+				attributes.Clear();
+				levelName = "Level_" + ObscuredPrefs.GetInt("currlevel").ToString("D3");
+				attributes.Add("SPECIAL 1", levelName);
+				Apsalar.SendEvent(attributes, "GD - Play Details");
 			}
 			if (opponentObj != null)
 			{
@@ -766,10 +766,10 @@ public class spriteAnimScript : MonoBehaviour
 		{
 			if (!AIEnabled)
 			{
-				dictionary.Clear();
-				s = "Level_" + ObscuredPrefs.GetInt("currlevel").ToString("D3");
-				dictionary.Add("SPECIAL 2", s);
-				Apsalar.SendEvent(dictionary, "GD - Play Details");
+				attributes.Clear();
+				levelName = "Level_" + ObscuredPrefs.GetInt("currlevel").ToString("D3");
+				attributes.Add("SPECIAL 2", levelName);
+				Apsalar.SendEvent(attributes, "GD - Play Details");
 			}
 			if (opponentObj != null)
 			{
@@ -801,10 +801,10 @@ public class spriteAnimScript : MonoBehaviour
 		{
 			if (!AIEnabled)
 			{
-				dictionary.Clear();
-				s = "Level_" + ObscuredPrefs.GetInt("currlevel").ToString("D3");
-				dictionary.Add("SPECIAL 3", s);
-				Apsalar.SendEvent(dictionary, "GD - Play Details");
+				attributes.Clear();
+				levelName = "Level_" + ObscuredPrefs.GetInt("currlevel").ToString("D3");
+				attributes.Add("SPECIAL 3", levelName);
+				Apsalar.SendEvent(attributes, "GD - Play Details");
 			}
 			if (opponentObj != null)
 			{
@@ -869,8 +869,8 @@ public class spriteAnimScript : MonoBehaviour
 		DebugUtility.Log("gameover true");
 		hudObj.GetComponent<hudScript>().hideCombo(true);
 		hudObj.GetComponent<hudScript>().hideCombo(false);
-		float num = healthVal / totalhealthVal * 100f;
-		hudObj.GetComponent<hudScript>().triggerGameOver(AIEnabled, num);
+		float healthPerc = healthVal / totalhealthVal * 100f;
+		hudObj.GetComponent<hudScript>().triggerGameOver(AIEnabled, healthPerc);
 		lastHitImpact = true;
 		Camera.main.GetComponent<camScript>().triggerResultCamera();
 		AutoSingletonManager<GameConfigManager>.Instance.SaveDataToServer(SaveProfileDataType.kSaveProfileDataTypeLevelProgress, delegate(object response)
@@ -914,15 +914,15 @@ public class spriteAnimScript : MonoBehaviour
 	{
 		didNotGetHurtTime = 0f;
 		repeatattackCount = 0;
-		float num = 1.3f;
+		float specialAtkDamageFactor = 1.3f;
 		if (gameparamsObj != null)
 		{
-			num = 1f + gameparamsObj.GetComponent<GameParamsScript>().getSPECIALATKDAMAGEPERC() / 100f;
+			specialAtkDamageFactor = 1f + gameparamsObj.GetComponent<GameParamsScript>().getSPECIALATKDAMAGEPERC() / 100f;
 		}
-		float num2 = 1.2f;
+		float kickDamageFactor = 1.2f;
 		if (gameparamsObj != null)
 		{
-			num2 = 1f + gameparamsObj.GetComponent<GameParamsScript>().getKICKDAMAGEPERC() / 100f;
+			kickDamageFactor = 1f + gameparamsObj.GetComponent<GameParamsScript>().getKICKDAMAGEPERC() / 100f;
 		}
 		if (AIEnabled)
 		{
@@ -932,11 +932,11 @@ public class spriteAnimScript : MonoBehaviour
 			{
 				if (opponentObj.GetComponent<spriteAnimScript>().getSpecialAttackStatus() || bypassSPATK)
 				{
-					healthVal -= opponentObj.GetComponent<spriteAnimScript>().getDamageVal() * num - defenseVal;
+					healthVal -= opponentObj.GetComponent<spriteAnimScript>().getDamageVal() * specialAtkDamageFactor - defenseVal;
 				}
 				else if (opponentObj.GetComponent<spriteAnimScript>().getSwipeAttackStatus())
 				{
-					healthVal -= opponentObj.GetComponent<spriteAnimScript>().getDamageVal() * num2 - defenseVal;
+					healthVal -= opponentObj.GetComponent<spriteAnimScript>().getDamageVal() * kickDamageFactor - defenseVal;
 					opponentObj.GetComponent<spriteAnimScript>().resetSwipeAttackStatus();
 				}
 				else
@@ -948,15 +948,15 @@ public class spriteAnimScript : MonoBehaviour
 			opponentObj.GetComponent<spriteAnimScript>().checkForCombo();
 			if (!opponentObj.GetComponent<spriteAnimScript>().getSpecialAttackStatus())
 			{
-				float num3 = healthVal / totalhealthVal;
-				hudObj.GetComponent<hudScript>().setOpponentHealth(num3);
+				float healthFraction = healthVal / totalhealthVal;
+				hudObj.GetComponent<hudScript>().setOpponentHealth(healthFraction);
 			}
 			else
 			{
 				LeanTween.delayedCall(1.7f, delegate
 				{
-					float num6 = healthVal / totalhealthVal;
-					hudObj.GetComponent<hudScript>().setOpponentHealth(num6);
+					float healthFraction = healthVal / totalhealthVal;
+					hudObj.GetComponent<hudScript>().setOpponentHealth(healthFraction);
 					DebugUtility.Log("***DELAYED HEALTH UPDATE FOR SPATK");
 				});
 				Camera.main.GetComponent<camScript>().triggerSpAtkCam();
@@ -971,7 +971,7 @@ public class spriteAnimScript : MonoBehaviour
 			{
 				if (opponentObj.GetComponent<spriteAnimScript>().getSpecialAttackStatus())
 				{
-					healthVal -= opponentObj.GetComponent<spriteAnimScript>().getDamageVal() * num - defenseVal;
+					healthVal -= opponentObj.GetComponent<spriteAnimScript>().getDamageVal() * specialAtkDamageFactor - defenseVal;
 				}
 				else
 				{
@@ -986,8 +986,8 @@ public class spriteAnimScript : MonoBehaviour
 			{
 				DebugUtility.Log("PLAYER - BYPASS HURT ANIM");
 			}
-			float num4 = healthVal / totalhealthVal;
-			hudObj.GetComponent<hudScript>().setPlayerHealth(num4);
+			float healthFraction = healthVal / totalhealthVal;
+			hudObj.GetComponent<hudScript>().setPlayerHealth(healthFraction);
 		}
 		logicObj.GetComponent<logicScript>().triggerBloodFX(AIEnabled, fxpointObj.transform.position);
 		int currRound = logicObj.GetComponent<logicScript>().getCurrRound();
@@ -1008,11 +1008,11 @@ public class spriteAnimScript : MonoBehaviour
 				opponentObj.GetComponent<spriteAnimScript>().triggerDefeat();
 				logicObj.GetComponent<logicScript>().resetForNextRound();
 			}
-			Dictionary<string, object> dictionary = new Dictionary<string, object>();
-			string s = "Level_" + ObscuredPrefs.GetInt("currlevel").ToString("D3");
-			dictionary.Clear();
-			dictionary.Add("Round_" + currRound, s);
-			Apsalar.SendEvent(dictionary, "GD - Round Complete");
+			Dictionary<string, object> attributes = new Dictionary<string, object>();
+			string levelName = "Level_" + ObscuredPrefs.GetInt("currlevel").ToString("D3");
+			attributes.Clear();
+			attributes.Add("Round_" + currRound, levelName);
+			Apsalar.SendEvent(attributes, "GD - Round Complete");
 		}
 		if (getHealth() <= 0f)
 		{
@@ -1055,8 +1055,8 @@ public class spriteAnimScript : MonoBehaviour
 
 	private void checkForRotate()
 	{
-		int num = UnityEngine.Random.Range(0, 10);
-		if (num == 0 || num == 1 || num == 2 || num == 3 || num == 5 || num == 7 || num == 9)
+		int rotateRoll = UnityEngine.Random.Range(0, 10);
+		if (rotateRoll == 0 || rotateRoll == 1 || rotateRoll == 2 || rotateRoll == 3 || rotateRoll == 5 || rotateRoll == 7 || rotateRoll == 9)
 		{
 			checkForRotateStatus = true;
 		}
@@ -1064,8 +1064,8 @@ public class spriteAnimScript : MonoBehaviour
 		{
 			checkForRotateStatus = false;
 		}
-		float num2 = Vector3.Distance(new Vector3(2.37f, 0f, 0.31f), base.transform.position);
-		if (num2 >= 5f)
+		float distance = Vector3.Distance(new Vector3(2.37f, 0f, 0.31f), base.transform.position);
+		if (distance >= 5f)
 		{
 			checkForRotateStatus = true;
 		}
@@ -1263,15 +1263,15 @@ public class spriteAnimScript : MonoBehaviour
 
 	private void updatePlayerInput()
 	{
-		float num = 0f;
+		float swipeDistance = 0f;
 		if (hurtStatus)
 		{
-			float num2 = 0.15f;
+			float hurtPause = 0.15f;
 			if (gameparamsObj != null)
 			{
-				num2 = gameparamsObj.GetComponent<GameParamsScript>().getPLAYERHURTPAUSE() / 100f;
+				hurtPause = gameparamsObj.GetComponent<GameParamsScript>().getPLAYERHURTPAUSE() / 100f;
 			}
-			if (hurtTimer >= num2)
+			if (hurtTimer >= hurtPause)
 			{
 				hurtTimer = 0f;
 				hurtStatus = false;
@@ -1302,11 +1302,11 @@ public class spriteAnimScript : MonoBehaviour
 		if (touchStatus)
 		{
 			currPos = Input.mousePosition;
-			num = Vector3.Distance(firstPos, currPos);
-			if (!swipeStatus && num >= 20f && attackAnimOver)
+			swipeDistance = Vector3.Distance(firstPos, currPos);
+			if (!swipeStatus && swipeDistance >= 20f && attackAnimOver)
 			{
 				attackAnimOver = false;
-				DebugUtility.Log("SWIPE!" + num);
+				DebugUtility.Log("SWIPE!" + swipeDistance);
 				playerRegisterHitStatus = true;
 				swipeStatus = true;
 				setAction(spriteAnimScript.FightAction.KICK1);
@@ -1422,16 +1422,16 @@ public class spriteAnimScript : MonoBehaviour
 						opponentObj.GetComponent<spriteAnimScript>().resetHurtStatus();
 						if (logicObj.GetComponent<logicScript>().getTutorialStatus() == 0 && !specialMoveStatus)
 						{
-							int num3;
+							int slomoRoll;
 							if (ObscuredPrefs.GetInt("currlevel") >= 20)
 							{
-								num3 = UnityEngine.Random.Range(0, 10);
+								slomoRoll = UnityEngine.Random.Range(0, 10);
 							}
 							else
 							{
-								num3 = UnityEngine.Random.Range(0, 20);
+								slomoRoll = UnityEngine.Random.Range(0, 20);
 							}
-							if (num3 == 3 || num3 == 6)
+							if (slomoRoll == 3 || slomoRoll == 6)
 							{
 								triggerSloMo();
 							}
@@ -1460,7 +1460,7 @@ public class spriteAnimScript : MonoBehaviour
 				UnityEngine.Camera.main.GetComponent<camScript>().resetZoomIn();
 			}
 		}
-		if (touchStatus && !blockStatus && num < 20f && !currAtkStatus)
+		if (touchStatus && !blockStatus && swipeDistance < 20f && !currAtkStatus)
 		{
 			touchTime += Time.deltaTime;
 			if (touchTime >= 0.2f)
@@ -1630,7 +1630,7 @@ public class spriteAnimScript : MonoBehaviour
 		}
 		if (opponentObj.GetComponent<spriteAnimScript>().getRepeatAttackCount() >= 7 && !blockoutStatus)
 		{
-			int num = UnityEngine.Random.Range(0, 10);
+			int unusedRoll = UnityEngine.Random.Range(0, 10);
 			opponentObj.GetComponent<spriteAnimScript>().resetRepeatAttackCount();
 			aiblocktime = UnityEngine.Random.Range(1f, 3f);
 			aiblocktimer = 0f;
@@ -1896,12 +1896,12 @@ public class spriteAnimScript : MonoBehaviour
 		}
 		if (hurtStatus)
 		{
-			float num = 1f;
+			float hurtPause = 1f;
 			if (gameparamsObj != null)
 			{
-				num = gameparamsObj.GetComponent<GameParamsScript>().getAIHURTPAUSE() / 10f;
+				hurtPause = gameparamsObj.GetComponent<GameParamsScript>().getAIHURTPAUSE() / 10f;
 			}
-			if (hurtTimer >= num)
+			if (hurtTimer >= hurtPause)
 			{
 				hurtTimer = 0f;
 				hurtStatus = false;
@@ -1957,12 +1957,12 @@ public class spriteAnimScript : MonoBehaviour
 			{
 				currAtkStatus = false;
 			}
-			float num2 = 1f;
+			float aiCutAnimTime = 1f;
 			if (gameparamsObj != null)
 			{
-				num2 = gameparamsObj.GetComponent<GameParamsScript>().getAICUTANIMTIMENORMAL() / 10f;
+				aiCutAnimTime = gameparamsObj.GetComponent<GameParamsScript>().getAICUTANIMTIMENORMAL() / 10f;
 			}
-			if (actionTimer >= num2)
+			if (actionTimer >= aiCutAnimTime)
 			{
 				takeDamageStatus = false;
 				actionStatus = false;
@@ -2208,8 +2208,8 @@ public class spriteAnimScript : MonoBehaviour
 
 	public void setSpecialAttackStatus(int _num)
 	{
-		float num = opponentObj.GetComponent<spriteAnimScript>().getHealth() - getDamageVal() * 1.3f - opponentObj.GetComponent<spriteAnimScript>().getDefenseVal();
-		if (num <= 0f)
+		float opponentHealthAfterHit = opponentObj.GetComponent<spriteAnimScript>().getHealth() - getDamageVal() * 1.3f - opponentObj.GetComponent<spriteAnimScript>().getDefenseVal();
+		if (opponentHealthAfterHit <= 0f)
 		{
 			finalSPATKInProgress = true;
 			setAction(spriteAnimScript.FightAction.KICK1);
@@ -2482,7 +2482,7 @@ public class spriteAnimScript : MonoBehaviour
 	public void setHealthForRevival(float _val)
 	{
 		healthVal = _val;
-		float num = healthVal / totalhealthVal;
-		hudObj.GetComponent<hudScript>().setPlayerHealth(num);
+		float healthFraction = healthVal / totalhealthVal;
+		hudObj.GetComponent<hudScript>().setPlayerHealth(healthFraction);
 	}
 }
