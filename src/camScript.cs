@@ -209,7 +209,7 @@ public class camScript : MonoBehaviour
      private bool resultCamStatus;
      private void updateIngameCam()
      {
-         float a = 5.0f;
+         float lerpSpeed = 5.0f;
          if (spatkCamStatus)
          {
              if (spatkOffset>=2.0f)
@@ -236,13 +236,13 @@ public class camScript : MonoBehaviour
          
          if (playerObj.GetComponent<spriteAnimScript>().getBlockStatus())
          {
-             blockOffset = Mathf.Lerp(blockOffset, 0.1f, Time.deltaTime * a);
-             Camera.main.fieldOfView = Mathf.Lerp(Camera.main.fieldOfView, 42.0f, Time.deltaTime * a);
+             blockOffset = Mathf.Lerp(blockOffset, 0.1f, Time.deltaTime * lerpSpeed);
+             Camera.main.fieldOfView = Mathf.Lerp(Camera.main.fieldOfView, 42.0f, Time.deltaTime * lerpSpeed);
          }
          else if (playerObj.GetComponent<spriteAnimScript>().getSpecialAttackStatus())
          {
-             blockOffset = Mathf.Lerp(blockOffset, 0.1f, Time.deltaTime * a);
-             Camera.main.fieldOfView = Mathf.Lerp(Camera.main.fieldOfView, 25.0f, Time.deltaTime * a);
+             blockOffset = Mathf.Lerp(blockOffset, 0.1f, Time.deltaTime * lerpSpeed);
+             Camera.main.fieldOfView = Mathf.Lerp(Camera.main.fieldOfView, 25.0f, Time.deltaTime * lerpSpeed);
              
          }
          else if (slomo)
@@ -261,8 +261,8 @@ public class camScript : MonoBehaviour
          }
          else
          {
-             blockOffset = Mathf.Lerp(blockOffset, 0.0f, Time.deltaTime * a);
-             Camera.main.fieldOfView = Mathf.Lerp(Camera.main.fieldOfView, fov_ingame, Time.deltaTime * a);
+             blockOffset = Mathf.Lerp(blockOffset, 0.0f, Time.deltaTime * lerpSpeed);
+             Camera.main.fieldOfView = Mathf.Lerp(Camera.main.fieldOfView, fov_ingame, Time.deltaTime * lerpSpeed);
          }
          
          if (resultCamStatus)
@@ -279,7 +279,7 @@ public class camScript : MonoBehaviour
              Camera.main.fieldOfView = 20.0f;
              rotation = Quaternion.Euler(0, camPoint.transform.eulerAngles.y-45.0f, 0);
              Vector3 newVector3_pos = new Vector3(camPoint.transform.position.x, -0.1f,camPoint.transform.position.z);
-             transform.position = Vector3.Lerp(transform.position, newVector3_pos-(rotation*offset), Time.deltaTime * a);
+             transform.position = Vector3.Lerp(transform.position, newVector3_pos-(rotation*offset), Time.deltaTime * lerpSpeed);
              if (endoffightoffset>=1.0f)
              {
                  endoffightstatus = false;
@@ -292,7 +292,7 @@ public class camScript : MonoBehaviour
          }
          if (!endoffightstatus)
          {
-             transform.position = Vector3.Lerp(transform.position, camPoint.transform.position-(rotation*offset), Time.deltaTime * a);
+             transform.position = Vector3.Lerp(transform.position, camPoint.transform.position-(rotation*offset), Time.deltaTime * lerpSpeed);
              transform.position = new Vector3(transform.position.x+slomoOffset+endoffightoffset, 1.36f+(slomoOffset*1.0f)+spatkOffset, transform.position.z+slomoOffset+endoffightoffset);
              if (resultCamStatus && !playerWon)
              {
@@ -340,15 +340,15 @@ public class camScript : MonoBehaviour
     private float startRotAngle = 300.0f;
     private void updateAtStartCam()
     {
-        float a = 5.0f;
+        float lerpSpeed = 5.0f;
         blockOffset = 0.0f;
-        Camera.main.fieldOfView = Mathf.Lerp(Camera.main.fieldOfView, 60.0f, Time.deltaTime * a);
+        Camera.main.fieldOfView = Mathf.Lerp(Camera.main.fieldOfView, 60.0f, Time.deltaTime * lerpSpeed);
 
         float angleIncrement = startRotAngle;
         currentAngle = Mathf.LerpAngle(currentAngle, angleIncrement+10, Time.deltaTime*0.3f);
         startRotAngle += Time.deltaTime*15.0f;
         Quaternion rotation = Quaternion.Euler(0, currentAngle, 0);
-        transform.position = Vector3.Lerp(transform.position, camPoint.transform.position-(rotation*offset), Time.deltaTime * a);
+        transform.position = Vector3.Lerp(transform.position, camPoint.transform.position-(rotation*offset), Time.deltaTime * lerpSpeed);
         transform.Translate(new Vector3(0,-Time.deltaTime*6.0f,Time.deltaTime*8.0f));
         if (cutscene_start_timer>=3.0f && fliputscene_start == false)
         {
@@ -392,15 +392,15 @@ public class camScript : MonoBehaviour
 
     private void updateVictoryCam()
     {
-        float a = 5.0f;
+        float lerpSpeed = 5.0f;
         blockOffset = 0.0f;
-        Camera.main.fieldOfView = Mathf.Lerp(Camera.main.fieldOfView, 70.0f, Time.deltaTime * a);
+        Camera.main.fieldOfView = Mathf.Lerp(Camera.main.fieldOfView, 70.0f, Time.deltaTime * lerpSpeed);
         
         float angleIncrement = startRotAngle;
         currentAngle = Mathf.LerpAngle(currentAngle, angleIncrement+10, Time.deltaTime*0.3f);
         startRotAngle += Time.deltaTime*15.0f;
         Quaternion rotation = Quaternion.Euler(0, currentAngle, 0);
-        transform.position = Vector3.Lerp(transform.position, camShakePos+(camPoint.transform.position-(rotation*offset)), Time.deltaTime * a);
+        transform.position = Vector3.Lerp(transform.position, camShakePos+(camPoint.transform.position-(rotation*offset)), Time.deltaTime * lerpSpeed);
         transform.position = new Vector3(transform.position.x,1.66f,transform.position.z);
         
         if (resultCamStatus)
