@@ -351,9 +351,9 @@ public class maingamescript : MonoBehaviour
 		}
 		updateFBIcons = true;
 	}
-	public void getInvitableFriends(string error, object obj){
+	public void getInvitableFriends(string error, object result){
 		if(error==null){
-			FacebookInvitableFriendsResult friendsResult = Json.decodeObject<FacebookInvitableFriendsResult>(obj as object,null);
+			FacebookInvitableFriendsResult friendsResult = Json.decodeObject<FacebookInvitableFriendsResult>(result,null);
 			int friendIndex=0;
 			if(!friendsNextPage){
 			friendImage = 0;
@@ -390,7 +390,7 @@ public class maingamescript : MonoBehaviour
 		yield return _www;
 		if (_www.error == null && _www.text.Length > 2){
 			friendsNextPage = true;
-			getInvitableFriends(null,(object)Json.jsonDecode(_www.text));
+			getInvitableFriends(null,Json.jsonDecode(_www.text));
 			friendsNextPage = false;
 		}
 		_www.Dispose();
@@ -456,8 +456,8 @@ public class maingamescript : MonoBehaviour
 		updateFuelPanel();	
 	}
 	private void checkFuelTimer(){
-		int emercount = 0;
-		emercount = ObscuredPrefs.GetInt ("RefilledEnergy", 0);
+		int refilledEnergyCount = 0;
+		refilledEnergyCount = ObscuredPrefs.GetInt ("RefilledEnergy", 0);
 		fuelCount = ObscuredPrefs.GetInt("TotalFuel");
 
 		if(ObscuredPrefs.GetString("LastFuelTime").Length == 1 && fuelCount < MAX_FUEL_COUNT){
@@ -472,8 +472,8 @@ public class maingamescript : MonoBehaviour
 				//give one free fuel
 				if(fuelCount<MAX_FUEL_COUNT){
 					fuelCount++;
-					emercount++;
-					ObscuredPrefs.SetInt ("RefilledEnergy", emercount);
+					refilledEnergyCount++;
+					ObscuredPrefs.SetInt ("RefilledEnergy", refilledEnergyCount);
 					ObscuredPrefs.SetInt("TotalFuel", fuelCount);
 					sessionCountAfterRefill = 0;
 					ObscuredPrefs.SetInt("SessionCountAfterRefill", sessionCountAfterRefill);
@@ -487,10 +487,10 @@ public class maingamescript : MonoBehaviour
 				}
 				else{
 					fuelCount = MAX_FUEL_COUNT;
-					emercount++;
+					refilledEnergyCount++;
 					sessionCountAfterRefill = 0;
 					ObscuredPrefs.SetInt("SessionCountAfterRefill", sessionCountAfterRefill);
-					ObscuredPrefs.SetInt ("RefilledEnergy", emercount);
+					ObscuredPrefs.SetInt ("RefilledEnergy", refilledEnergyCount);
 					ObscuredPrefs.SetString("LastFuelTime", "0");
 				}
 			}
@@ -1300,7 +1300,7 @@ public class maingamescript : MonoBehaviour
 						
 						int ctr = 1;
 						playerScored = false;
-						int nonzerofriendScoreCount = 0;
+						int zeroFriendScoreCount = 0;
 						int arrayPos = 0;
 						for(int j=0;j<tsizeList;j++){
 							if((arrayPos==lbscores.Count || ObscuredPrefs.GetInt ("Level"+ObscuredPrefs.GetInt("currlevel")+"Score", 0) > lbscores[arrayPos].score) && playerScored==false){
@@ -1338,7 +1338,7 @@ public class maingamescript : MonoBehaviour
 									ctr++;
 								}
 								else{
-									nonzerofriendScoreCount++;
+									zeroFriendScoreCount++;
 								}
 								arrayPos = arrayPos + 1;
 							}
@@ -1710,13 +1710,13 @@ public class maingamescript : MonoBehaviour
 	public void showFBHighScores(){
 		if (ObscuredPrefs.HasKey ("FB_ID")) {
 			if(lbscores != null && lbscores.Count>0){
-					int countnzero=0;
+					int zeroScoreCount=0;
 					for(int i=0;i<lbscores.Count;i++){
 						if(lbscores[i].score == 0){
-							countnzero++;
+							zeroScoreCount++;
 						}
 					}
-					if(countnzero != lbscores.Count){
+					if(zeroScoreCount != lbscores.Count){
 						LeanTween.moveLocal(fbHighScoresObj, new Vector3(0,0,0), 0.5f).setEase(LeanTweenType.easeInQuad);
 					}
 					DebugUtility.Log("In fbhighscores 1");
