@@ -67,7 +67,7 @@ public class leaderboardScript : MonoBehaviour {
 		mMyNameTxt.text = myScore.displayName;
 		mMyScoreTxt.text = myScore.formattedScore;
 		
-		int count = 25;
+		int count = GameConstants.kMaxLeaderBoardPlayers;
 		if(scoreList.Count < count)
 		{
 			count = scoreList.Count;
