@@ -194,9 +194,9 @@ public class hudScript : MonoBehaviour
 		toofaniSpecialObj.SetActive (false);
 		resetComboFill ();
 
-		int s1 = gameparamsObj.GetComponent<GameParamsScript>().getSPATTACKUNLOCK(0);
-		int s2 = gameparamsObj.GetComponent<GameParamsScript>().getSPATTACKUNLOCK(1);
-		int s3 = gameparamsObj.GetComponent<GameParamsScript>().getSPATTACKUNLOCK(2);
+		int special1UnlockLevel = gameparamsObj.GetComponent<GameParamsScript>().getSPATTACKUNLOCK(0);
+		int special2UnlockLevel = gameparamsObj.GetComponent<GameParamsScript>().getSPATTACKUNLOCK(1);
+		int special3UnlockLevel = gameparamsObj.GetComponent<GameParamsScript>().getSPATTACKUNLOCK(2);
 		int currlevel = currprogressLevel;
 
 		if (currprogressLevel == 1) {
@@ -210,7 +210,7 @@ public class hudScript : MonoBehaviour
 			comboSpecial1.GetComponent<Image>().color = new Color (1.0f, 1.0f, 1.0f, 0.25f);
 			comboSpecial1.transform.GetChild(0).GetComponent<Image>().color = new Color (1.0f, 1.0f, 1.0f, 0.25f);
 
-			if (s1 <= currlevel) {
+			if (special1UnlockLevel <= currlevel) {
 				comboSpecial1.SetActive (true);
 			}
 		}
@@ -219,7 +219,7 @@ public class hudScript : MonoBehaviour
 			comboSpecial2.GetComponent<Image>().color = new Color (1.0f, 1.0f, 1.0f, 0.25f);
 			comboSpecial2.transform.GetChild(0).GetComponent<Image>().color = new Color (1.0f, 1.0f, 1.0f, 0.25f);
 
-			if (s2 <= currlevel) {
+			if (special2UnlockLevel <= currlevel) {
 				comboSpecial2.SetActive (true);
 			}
 		}
@@ -228,7 +228,7 @@ public class hudScript : MonoBehaviour
 			comboSpecial3.GetComponent<Image>().color = new Color (1.0f, 1.0f, 1.0f, 0.25f);
 			comboSpecial3.transform.GetChild(0).GetComponent<Image>().color = new Color (1.0f, 1.0f, 1.0f, 0.25f);
 
-			if (s3 <= currlevel) {
+			if (special3UnlockLevel <= currlevel) {
 				comboSpecial3.SetActive (true);
 			}
 		}
@@ -278,9 +278,9 @@ public class hudScript : MonoBehaviour
 		toofaniSpecialObj.SetActive (false);
 		resetComboFill ();
 
-		int s1 = gameparamsObj.GetComponent<GameParamsScript>().getSPATTACKUNLOCK(0);
-		int s2 = gameparamsObj.GetComponent<GameParamsScript>().getSPATTACKUNLOCK(1);
-		int s3 = gameparamsObj.GetComponent<GameParamsScript>().getSPATTACKUNLOCK(2);
+		int special1UnlockLevel = gameparamsObj.GetComponent<GameParamsScript>().getSPATTACKUNLOCK(0);
+		int special2UnlockLevel = gameparamsObj.GetComponent<GameParamsScript>().getSPATTACKUNLOCK(1);
+		int special3UnlockLevel = gameparamsObj.GetComponent<GameParamsScript>().getSPATTACKUNLOCK(2);
 		int currlevel = currprogressLevel;
 
 		if (currprogressLevel == 1) {
@@ -295,7 +295,7 @@ public class hudScript : MonoBehaviour
 		comboSpecial1.GetComponent<Image>().color = new Color (1.0f, 1.0f, 1.0f, 0.25f);
 		comboSpecial1.transform.GetChild(0).GetComponent<Image>().color = new Color (1.0f, 1.0f, 1.0f, 0.25f);
 
-		if (s1 <= currlevel) {
+		if (special1UnlockLevel <= currlevel) {
 			comboSpecial1.SetActive (true);
 		}
 
@@ -304,7 +304,7 @@ public class hudScript : MonoBehaviour
 		comboSpecial2.GetComponent<Image>().color = new Color (1.0f, 1.0f, 1.0f, 0.25f);
 		comboSpecial2.transform.GetChild(0).GetComponent<Image>().color = new Color (1.0f, 1.0f, 1.0f, 0.25f);
 
-		if (s2 <= currlevel) {
+		if (special2UnlockLevel <= currlevel) {
 			comboSpecial2.SetActive (true);
 		}
 
@@ -313,7 +313,7 @@ public class hudScript : MonoBehaviour
 		comboSpecial3.GetComponent<Image>().color = new Color (1.0f, 1.0f, 1.0f, 0.25f);
 		comboSpecial3.transform.GetChild(0).GetComponent<Image>().color = new Color (1.0f, 1.0f, 1.0f, 0.25f);
 
-		if (s3 <= currlevel) {
+		if (special3UnlockLevel <= currlevel) {
 			comboSpecial3.SetActive (true);
 		}
 	}
@@ -381,9 +381,9 @@ public class hudScript : MonoBehaviour
 		if (!_aiEnabled) {
 			comboCount = _count;
 
-			int s1 = gameparamsObj.GetComponent<GameParamsScript>().getSPATTACKUNLOCK(0);
-			int s2 = gameparamsObj.GetComponent<GameParamsScript>().getSPATTACKUNLOCK(1);
-			int s3 = gameparamsObj.GetComponent<GameParamsScript>().getSPATTACKUNLOCK(2);
+			int special1UnlockLevel = gameparamsObj.GetComponent<GameParamsScript>().getSPATTACKUNLOCK(0);
+			int special2UnlockLevel = gameparamsObj.GetComponent<GameParamsScript>().getSPATTACKUNLOCK(1);
+			int special3UnlockLevel = gameparamsObj.GetComponent<GameParamsScript>().getSPATTACKUNLOCK(2);
 			int currlevel = currprogressLevel;
 
 			if (_count >= 0 && _count <= 6) {
@@ -398,7 +398,7 @@ public class hudScript : MonoBehaviour
 				comboFill.GetComponent<Image>().fillAmount = (_count - 13.0f) / 6.0f;
 			}
 
-			if (s3 <= currlevel) {
+			if (special3UnlockLevel <= currlevel) {
 				if (_count == 6) {
 					setSpecialActive (1);
 				}
@@ -410,7 +410,7 @@ public class hudScript : MonoBehaviour
 				}
 			}
 
-			if (s2 <= currlevel) {
+			if (special2UnlockLevel <= currlevel) {
 				if (_count == 6) {
 					setSpecialActive (1);
 				}
@@ -419,7 +419,7 @@ public class hudScript : MonoBehaviour
 				}
 			}
 			
-			if (s1 <= currlevel) {
+			if (special1UnlockLevel <= currlevel) {
 				if (_count == 6) {
 					setSpecialActive (1);
 				}
@@ -514,29 +514,29 @@ public class hudScript : MonoBehaviour
 
 		resetAllSpecialMoves ();
 
-		int s1 = 0;
-		int s2 = 0;
-		int s3 = 0;
+		int special1UnlockLevel = 0;
+		int special2UnlockLevel = 0;
+		int special3UnlockLevel = 0;
 		int currlevel = currprogressLevel;
 
 		if (gameparamsObj != null) {
-			s1 = gameparamsObj.GetComponent<GameParamsScript> ().getSPATTACKUNLOCK (0);
-			s2 = gameparamsObj.GetComponent<GameParamsScript> ().getSPATTACKUNLOCK (1);
-			s3 = gameparamsObj.GetComponent<GameParamsScript> ().getSPATTACKUNLOCK (2);
+			special1UnlockLevel = gameparamsObj.GetComponent<GameParamsScript> ().getSPATTACKUNLOCK (0);
+			special2UnlockLevel = gameparamsObj.GetComponent<GameParamsScript> ().getSPATTACKUNLOCK (1);
+			special3UnlockLevel = gameparamsObj.GetComponent<GameParamsScript> ().getSPATTACKUNLOCK (2);
 			currlevel = currprogressLevel;
 		}
 
-		if (s1 <= currlevel) {
+		if (special1UnlockLevel <= currlevel) {
 			comboSpecial1.SetActive (true);
 			comboSpecial2.SetActive (false);
 			comboSpecial3.SetActive (false);
 		}
-		if (s2 <= currlevel) {
+		if (special2UnlockLevel <= currlevel) {
 			comboSpecial1.SetActive (true);
 			comboSpecial2.SetActive (true);
 			comboSpecial3.SetActive (false);
 		}
-		if (s3 <= currlevel) {
+		if (special3UnlockLevel <= currlevel) {
 			comboSpecial1.SetActive (true);
 			comboSpecial2.SetActive (true);
 			comboSpecial3.SetActive (true);
@@ -945,8 +945,8 @@ public class hudScript : MonoBehaviour
 			}
 			
 			data.Clear();
-			string ttt=GetTotalTimeForLevelComplete ();
-			data.Add(ttt,apsalarLevelText);
+			string timeTakenText=GetTotalTimeForLevelComplete ();
+			data.Add(timeTakenText,apsalarLevelText);
 			Apsalar.SendEvent(data,"GD - Time taken per Level");
 			
 			data.Clear();
@@ -993,8 +993,8 @@ public class hudScript : MonoBehaviour
 			Apsalar.SendEvent(data,"GD - Level Failures");
 
 			data.Clear();
-			string ttt=GetTotalTimeForLevelComplete ();
-			data.Add(ttt,apsalarLevelText);
+			string timeTakenText=GetTotalTimeForLevelComplete ();
+			data.Add(timeTakenText,apsalarLevelText);
 			Apsalar.SendEvent(data,"GD - Time taken per Level");
 
 			data.Clear();
@@ -1012,10 +1012,10 @@ public class hudScript : MonoBehaviour
 				revivalObj.SetActive (true);
 			});
 
-			string kkz = "def_"+ObscuredPrefs.GetInt("currlevel");
+			string defeatCountKey = "def_"+ObscuredPrefs.GetInt("currlevel");
 			
-			ObscuredPrefs.SetInt (kkz, ObscuredPrefs.GetInt(kkz,0) + 1);
-			int rr = ObscuredPrefs.GetInt (kkz,0);
+			ObscuredPrefs.SetInt (defeatCountKey, ObscuredPrefs.GetInt(defeatCountKey,0) + 1);
+			int defeatCount = ObscuredPrefs.GetInt (defeatCountKey,0);
 			
 			triggerResultScreen ();
 		}
@@ -1043,8 +1043,8 @@ public class hudScript : MonoBehaviour
 								ObscuredPrefs.SetInt ("contestLevels" + levelin, 1);
 							}
 
-							int gg = gameparamsObj.GetComponent<GameParamsScript> ().getROUNDCOUNT (currprogressLevel - 1);
-							ObscuredPrefs.SetInt ("contestOpponents", ObscuredPrefs.GetInt ("contestOpponents")+gg);
+							int levelRoundCount = gameparamsObj.GetComponent<GameParamsScript> ().getROUNDCOUNT (currprogressLevel - 1);
+							ObscuredPrefs.SetInt ("contestOpponents", ObscuredPrefs.GetInt ("contestOpponents")+levelRoundCount);
 						}
 
 						if (_healthPerc >= gameparamsObj.GetComponent<GameParamsScript> ().getCOINSEARNEDHEALTHPERC1 ()) {
