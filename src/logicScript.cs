@@ -523,9 +523,7 @@ public class logicScript : MonoBehaviour {
 				
 		int currlevel = currprogressLevel;
 
-		int roundcount = gameparamsObj.GetComponent<GameParamsScript> ().getROUNDCOUNT (currlevel-1);
-
-		return roundcount;
+		return gameparamsObj.GetComponent<GameParamsScript> ().getROUNDCOUNT (currlevel-1);
 	}
 
 	public float getGameSessionTime()
@@ -741,7 +739,7 @@ public class logicScript : MonoBehaviour {
 			ObscuredPrefs.SetInt("levelcomplete"+currLevel,1);
 
 
-			if(currLevel<60)
+			if(currLevel<GameConstants.kMaxGameLevels)
 			{
 				currLevel+=1;								
 			}
