@@ -548,15 +548,15 @@ public class GameConfigManager : AutoSingletonManager<GameConfigManager> // sing
 
     public int getBrandingInterval()
     {
-        int brintValue = 3;
+        int brandingInterval = 3;
 
         try
         {
-            brintValue = System.Convert.ToInt32(m_GameSettingsDetails["sc_branding_interval"]);
+            brandingInterval = System.Convert.ToInt32(m_GameSettingsDetails["sc_branding_interval"]);
         }
         catch{}
 
-        return brintValue;
+        return brandingInterval;
     }
     public void setTotalInvite(int count)
     {
@@ -565,19 +565,19 @@ public class GameConfigManager : AutoSingletonManager<GameConfigManager> // sing
     }
     public int todaysTotalInvite()
     {
-        int num = 0;
+        int inviteCount = 0;
 
         DateTime today = DateTime.Now;
 
         if (today.Date.ToString() == PlayerPrefs.GetString("inviteDate", "empty"))
         {
-            num = PlayerPrefs.GetInt("inviteCount", 0);
+            inviteCount = PlayerPrefs.GetInt("inviteCount", 0);
         }
         else
         {
             PlayerPrefs.SetString("inviteDate", today.Date.ToString());
         }
-        return num;
+        return inviteCount;
     }
 
     public int facebookRewardCoinCount()
@@ -700,26 +700,26 @@ public class GameConfigManager : AutoSingletonManager<GameConfigManager> // sing
         {
             Dictionary<string, object> tweetFeed = (Dictionary<string,object>)feedDetails[cnt];
 
-            decimal fromDate_seconds = System.Convert.ToDecimal(tweetFeed["to_date"]);
-            long lngSeconds = (long)fromDate_seconds;
-            System.DateTime dateTime = new System.DateTime(1970, 1, 1);
+            decimal toDateSeconds = System.Convert.ToDecimal(tweetFeed["to_date"]);
+            long toSeconds = (long)toDateSeconds;
+            System.DateTime epoch = new System.DateTime(1970, 1, 1);
 
-            long ticks = lngSeconds * TimeSpan.TicksPerSecond;
-            System.DateTime dateTime2 = new DateTime(dateTime.Ticks + ticks);
+            long toTicks = toSeconds * TimeSpan.TicksPerSecond;
+            System.DateTime toDateUtc = new DateTime(epoch.Ticks + toTicks);
             // Parsing server date (UTC) into the device's local time
-            DateTime parsedDateTime = dateTime2.ToLocalTime();
+            DateTime toDateLocal = toDateUtc.ToLocalTime();
 
-            System.TimeSpan diff = now.Subtract(parsedDateTime);
-            if(diff.TotalMinutes <=0)
+            System.TimeSpan sinceToDate = now.Subtract(toDateLocal);
+            if(sinceToDate.TotalMinutes <=0)
             {
-                decimal fromDate_seconds2 = System.Convert.ToDecimal(tweetFeed["from_date"]);
-                long lngSeconds2 = (long)fromDate_seconds2;
-                long ticks2 = lngSeconds2 * TimeSpan.TicksPerSecond;
-                System.DateTime dateTime3 = new DateTime(dateTime.Ticks + ticks2);
+                decimal fromDateSeconds = System.Convert.ToDecimal(tweetFeed["from_date"]);
+                long fromSeconds = (long)fromDateSeconds;
+                long fromTicks = fromSeconds * TimeSpan.TicksPerSecond;
+                System.DateTime fromDateUtc = new DateTime(epoch.Ticks + fromTicks);
                 // Parsing server date (UTC) into the device's local time
-                DateTime parsedDateTime2 = dateTime3.ToLocalTime();
-                System.TimeSpan diff2 = now.Subtract(parsedDateTime2);
-                if(diff2.TotalMinutes >= 0)
+                DateTime fromDateLocal = fromDateUtc.ToLocalTime();
+                System.TimeSpan sinceFromDate = now.Subtract(fromDateLocal);
+                if(sinceFromDate.TotalMinutes >= 0)
                 {
                     List<object> eligibleLocations = (List<object>)tweetFeed["locations"];
                     int currentLoc = (int)loc;
@@ -1439,21 +1439,21 @@ public class GameConfigManager : AutoSingletonManager<GameConfigManager> // sing
     public float GetRevivalFactor()
     {
         // this is the percentage chance
-        float f = 0;
+        float chancePercent = 0;
 
         // if it is the first time, the default chance is 20%
         if(!ObscuredPrefs.HasKey("hasdonerevivalonce"))
         {
-            f = 20;
+            chancePercent = 20;
             // set this to true, so the repeated chance is computed
             ObscuredPrefs.SetBool("hasdonerevivalonce", true);
         }
         else
         {
-            f = UnityEngine.Random.Range(10, 20);
+            chancePercent = UnityEngine.Random.Range(10, 20);
         }
 
-        return (f * 0.01f);
+        return (chancePercent * 0.01f);
     }
 
     public void Dispose()
