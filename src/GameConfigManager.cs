@@ -1098,7 +1098,7 @@ public class GameConfigManager : AutoSingletonManager<GameConfigManager> // sing
         levelDataDict.Add("currlevel", ObscuredPrefs.GetInt("currlevel"));
         levelDataDict.Add("lastunlockedlevel", ObscuredPrefs.GetInt("lastunlockedlevel"));
 
-        for(int cntr =0; cntr <= 60; cntr ++)
+        for(int cntr =0; cntr <= GameConstants.kMaxGameLevels; cntr ++)
         {
             if(ObscuredPrefs.HasKey("levelcomplete"+cntr)==true )
             {
@@ -1194,7 +1194,7 @@ public class GameConfigManager : AutoSingletonManager<GameConfigManager> // sing
         ObscuredPrefs.SetInt("currlevel", Convert.ToInt32( levelDataDict["currlevel"] ));
         ObscuredPrefs.SetInt("lastunlockedlevel", Convert.ToInt32( levelDataDict["lastunlockedlevel"] ));
 
-        for(int cntr =0; cntr <= 60; cntr ++)
+        for(int cntr =0; cntr <= GameConstants.kMaxGameLevels; cntr ++)
         {
             if(levelDataDict.ContainsKey("levelcomplete" + cntr) == true)
             {
@@ -1396,7 +1396,7 @@ public class GameConfigManager : AutoSingletonManager<GameConfigManager> // sing
     {
         int retVal = 0;
 
-        if( inLevel < 60)
+        if( inLevel < GameConstants.kMaxGameLevels)
         {
             retVal = ObscuredPrefs.GetInt("starcomplete" + inLevel);
         }
