@@ -841,16 +841,14 @@ public class GameConfigManager : AutoSingletonManager<GameConfigManager> // sing
     public int getLevelDifficulty(int inLevel)
     {
         Dictionary<string,object> levelDetails = (Dictionary<string,object>)AutoSingletonManager<GameConfigManager>.Instance.LevelConfig["level_"+inLevel.ToString()];
-        int difficulty = Convert.ToInt32(levelDetails["difficulty"]);
-        return difficulty;
+        return Convert.ToInt32(levelDetails["difficulty"]);
     }
 
     public List<object> getGridStructure(int inLevelNumber = 1)
     {
         // fetch grid structure get from level details
         Dictionary<string, object> levelDetails = (Dictionary<string,object>)m_LevelConfigDetails["level_" + inLevelNumber];
-        List<object> gridDetails = (List<object>)(levelDetails["grid_layout"]);
-        return gridDetails;
+        return (List<object>)(levelDetails["grid_layout"]);
     }
 
     #endregion
@@ -1087,9 +1085,7 @@ public class GameConfigManager : AutoSingletonManager<GameConfigManager> // sing
         Dictionary<string, object> encoded = new Dictionary<string, object>();
         encoded.Add("progress_data", levelData);
         string strToEncode = Json.Serialize(encoded).ToString();
-        string compressedString = strToEncode;
-        compressedString = GZip.Compress(strToEncode);
-        return compressedString;
+        return GZip.Compress(strToEncode);
     }
 
     private string GetLevelData()
@@ -1185,8 +1181,7 @@ public class GameConfigManager : AutoSingletonManager<GameConfigManager> // sing
             }
         }
 
-        string progressData = Json.Serialize(levelDataDict).ToString();
-        return progressData;
+        return Json.Serialize(levelDataDict).ToString();
     }
 
     private void SetLevelData(Dictionary<string, object> levelDataDict)
@@ -1365,12 +1360,9 @@ public class GameConfigManager : AutoSingletonManager<GameConfigManager> // sing
 
     public int requiredScoreForStar(int inLevel, int strcount)// strcount is 1,2,3
     {
-            int reqScore;
             Dictionary<string, object> levelDetails = (Dictionary<string, object>) this.LevelConfig["level_" + inLevel.ToString()];
             List<object> targetScores =(List<object>)levelDetails["target_score"];
-            reqScore = Convert.ToInt32(targetScores[strcount - 1]);
-
-            return reqScore;
+            return Convert.ToInt32(targetScores[strcount - 1]);
     }
 
     public int getScoreFromConfig(int inLevel)
