@@ -93,7 +93,6 @@ public class GameConfigUpdateManager : AutoSingletonManager<GameConfigUpdateMana
 							string value = entry.Value as string; //value is new FingerPrint in server
 							if(null != value && value != m_FingerPrintDict[key] as string) //changed on the server
 							{
-								string fingerPrint = m_FingerPrintDict[key] as string; //current FingerPrint
 								updateList.Add(key);
 								m_FingerPrintDict[key]= value;
 							}
