@@ -15,9 +15,9 @@ public class AutoSingletonManager<T> : MonoBehaviour where T : AutoSingletonMana
 				s_instance = FindObjectOfType<T>();
 				if (s_instance == null)
 				{
-					GameObject obj = new GameObject(typeof(T).Name);
-					DontDestroyOnLoad(obj);
-					s_instance = obj.AddComponent<T>();
+					GameObject managerObject = new GameObject(typeof(T).Name);
+					DontDestroyOnLoad(managerObject);
+					s_instance = managerObject.AddComponent<T>();
 				}
 				s_instance.InitManager();
 			}
