@@ -317,12 +317,12 @@ public class achievementScript : MonoBehaviour {
 			}
 		case 32:
 			int starCount = 0;
-			for (int i = 1; i <= 60; i++) {				
+			for (int i = 1; i <= GameConstants.kMaxGameLevels; i++) {				
 				if (ObscuredPrefs.GetInt ("starcomplete" + i)==3) {
 					starCount++;
 				}
 			}
-			return (starCount / 60f);
+			return (starCount / (float)GameConstants.kMaxGameLevels);
 		default:
 			return 1;
 
@@ -479,17 +479,17 @@ public class achievementScript : MonoBehaviour {
 		mainObj = GameObject.FindGameObjectWithTag ("mainobj");
 
 		int starCount = 0;
-		for (int i = 1; i <= 60; i++) {				
+		for (int i = 1; i <= GameConstants.kMaxGameLevels; i++) {				
 			if (ObscuredPrefs.GetInt ("starcomplete" + i)==3) {
 				starCount++;
 			}
 		}
 		if (ObscuredPrefs.GetInt ("ACHV32") == 0 && ObscuredPrefs.GetInt ("ACHVSHOWN32")==0) {
-			if (starCount == 60) {
+			if (starCount == GameConstants.kMaxGameLevels) {
 				ObscuredPrefs.SetInt ("ACHV32", 1);
 				triggerAchv (32);
 
-				mainObj.GetComponent<maingamescript> ().incrementAchievement (31, 60);
+				mainObj.GetComponent<maingamescript> ().incrementAchievement (31, GameConstants.kMaxGameLevels);
 			} else if (starCount > ObscuredPrefs.GetInt ("lastStarCount", 0)) {
 				mainObj.GetComponent<maingamescript> ().incrementAchievement (31, starCount - ObscuredPrefs.GetInt ("lastStarCount", 0));
 				ObscuredPrefs.SetInt ("lastStarCount", starCount);
