@@ -750,7 +750,7 @@ public class AdManager : AutoSingletonManager<AdManager> {
 		{
 			float val = (float)Convert.ToInt32(percentages[i]);
 			float noOfViews = (val/100.0f)*totalVideos;
-			noOfViewPerType[i] = (int)Mathf.CeilToInt(noOfViews);
+			noOfViewPerType[i] = Mathf.CeilToInt(noOfViews);
 		}
 
 		List<object> finalViewCounts = new List<object>();
