@@ -237,8 +237,8 @@ public class tutorialScript : MonoBehaviour {
 	public int getTutorial2State(){
 		return tutorial2State;
 	}
-	public void setTutorial2State(int _num){
-		tutorial2State = _num;
+	public void setTutorial2State(int _state){
+		tutorial2State = _state;
 	}
 
 
