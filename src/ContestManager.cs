@@ -55,9 +55,9 @@ public class ContestManager : AutoSingletonManager<ContestManager>
 		
 		if(isSaveIntServer)
 		{	
-		 AutoSingletonManager<ServerInterface>.Instance.SaveContestProgress(mContestRegId , (ServerResponse obj) => {
+		 AutoSingletonManager<ServerInterface>.Instance.SaveContestProgress(mContestRegId , (ServerResponse response) => {
 				
-				if (obj.m_status == eResponseStatus.Success)
+				if (response.m_status == eResponseStatus.Success)
 				{
 					syncCompleted(true);
 					DebugUtility.Log("contest save succeed");
@@ -90,13 +90,13 @@ public class ContestManager : AutoSingletonManager<ContestManager>
 			mainObj = GameObject.FindGameObjectWithTag("mainobj");
 		}
 		
-		AutoSingletonManager<ServerInterface>.Instance.GetContestDetails(mContestRegId , (ServerResponse obj) => {
+		AutoSingletonManager<ServerInterface>.Instance.GetContestDetails(mContestRegId , (ServerResponse response) => {
 			
 			try
 			{
-				if (obj.m_status == eResponseStatus.Success)
+				if (response.m_status == eResponseStatus.Success)
 				{
-					Dictionary<String,object> contestData = (Dictionary<String,object>)((Dictionary<String,object>)obj.m_data)["contest"];
+					Dictionary<String,object> contestData = (Dictionary<String,object>)((Dictionary<String,object>)response.m_data)["contest"];
 					int srvContestId = Convert.ToInt32(contestData["contest_id"]);
 
 					ObscuredPrefs.SetInt("currentcontest_id", srvContestId);
@@ -105,8 +105,8 @@ public class ContestManager : AutoSingletonManager<ContestManager>
 					int remMins = 0;	
 					if(srvContestId != contestId) // old contest
 					{	
-						AutoSingletonManager<GameConfigManager>.Instance.ContestConfig = (Dictionary<String,object>)((Dictionary<String,object>)obj.m_data)["contest"];
-						m_contestDetails = (Dictionary<String,object>)((Dictionary<String,object>)obj.m_data)["contest"];
+						AutoSingletonManager<GameConfigManager>.Instance.ContestConfig = (Dictionary<String,object>)((Dictionary<String,object>)response.m_data)["contest"];
+						m_contestDetails = (Dictionary<String,object>)((Dictionary<String,object>)response.m_data)["contest"];
 						UpdateContestDetails();
 						remMins = Convert.ToInt32(contestData["remaining_time"]);
 						UpdateContestEndTime( remMins );
@@ -167,11 +167,11 @@ public class ContestManager : AutoSingletonManager<ContestManager>
 		bool doSync = true;
 		if(doSync)
 		{
-			AutoSingletonManager<ServerInterface>.Instance.GetContestProgress(mContestRegId , (ServerResponse obj) => {
+			AutoSingletonManager<ServerInterface>.Instance.GetContestProgress(mContestRegId , (ServerResponse response) => {
 
-				if (obj.m_status == eResponseStatus.Success)
+				if (response.m_status == eResponseStatus.Success)
 				{
-					Dictionary<string, object> contestData = obj.m_data as Dictionary<string,object>;
+					Dictionary<string, object> contestData = response.m_data as Dictionary<string,object>;
 					if(contestData.ContainsKey("contest_details"))
 					{
 						AutoSingletonManager<GameConfigManager>.Instance.ContestConfig = (Dictionary<String,object>)contestData["contest_details"];
@@ -202,10 +202,10 @@ public class ContestManager : AutoSingletonManager<ContestManager>
 	public void checkForContestSync( Action<bool> callback)
 	{
 		mSyncCallback = callback;
-		AutoSingletonManager<ServerInterface>.Instance.GetContestTotalAchieved(mContestRegId , (ServerResponse obj) => {
-			if (obj.m_status == eResponseStatus.Success)
+		AutoSingletonManager<ServerInterface>.Instance.GetContestTotalAchieved(mContestRegId , (ServerResponse response) => {
+			if (response.m_status == eResponseStatus.Success)
 			{
-				Dictionary<string, object> contestData = obj.m_data as Dictionary<string,object>;
+				Dictionary<string, object> contestData = response.m_data as Dictionary<string,object>;
 				long achievedServer = 0;
 				try{
 				achievedServer =	(long)Convert.ToDecimal(contestData["total_achieved"].ToString());
@@ -341,9 +341,8 @@ public class ContestManager : AutoSingletonManager<ContestManager>
 	
 	private void setContestComplete()
 	{
-		bool val = true;
 		Dictionary<string, object> dic = AutoSingletonManager<GameConfigManager>.Instance.ContestConfig;
-		dic["user_won"] =  val;
+		dic["user_won"] =  true;
 		
 		Dictionary<string,object> tgt = dic["target_goals"] as Dictionary<string,object>;
 		dic["target_goals"] = tgt;
@@ -379,18 +378,18 @@ public class ContestManager : AutoSingletonManager<ContestManager>
 	public void isAlreadyAddedToContestLeaderboardList(Action<bool> callback){
 
 		bool retVal = false;
-		AutoSingletonManager<ServerInterface>.Instance.isExistInContestLeaderBoardList(mContestRegId, m_ContestId , (ServerResponse obj) => {
+		AutoSingletonManager<ServerInterface>.Instance.isExistInContestLeaderBoardList(mContestRegId, m_ContestId , (ServerResponse response) => {
 			
-			DebugUtility.Log("HELLOe "+ obj.m_data);
-			foreach(var key in obj.m_data as Dictionary<string,object> ?? new Dictionary<string,object>()){
+			DebugUtility.Log("HELLOe "+ response.m_data);
+			foreach(var key in response.m_data as Dictionary<string,object> ?? new Dictionary<string,object>()){
 				DebugUtility.Log("faefe " + key.Key);
 			}
 			
-			if (obj.m_status == eResponseStatus.Success)
+			if (response.m_status == eResponseStatus.Success)
 			{
 				
 				DebugUtility.Log("SUCCESSFULLY ADDED TO CONTEST DOUBLE CHECKED ");
-				Dictionary<string, object> contestData = obj.m_data as Dictionary<string,object>;
+				Dictionary<string, object> contestData = response.m_data as Dictionary<string,object>;
 				bool availability = contestData.ContainsKey("available") && (bool) contestData["available"];
 				retVal = availability;
 				callback(retVal);
@@ -412,9 +411,9 @@ public class ContestManager : AutoSingletonManager<ContestManager>
 			int currentcontest_id = ObscuredPrefs.GetInt("currentcontest_id", 0);
 		if(currentcontest_id > 0)
 		{
-			AutoSingletonManager<ServerInterface>.Instance.AddToContestLeaderBoardList(mContestRegId, true, currentcontest_id ,  (ServerResponse obj) => {
+			AutoSingletonManager<ServerInterface>.Instance.AddToContestLeaderBoardList(mContestRegId, true, currentcontest_id ,  (ServerResponse response) => {
 				
-				if (obj.m_status == eResponseStatus.Success)
+				if (response.m_status == eResponseStatus.Success)
 				{
 					
 					DebugUtility.Log("SUCCESSFULLY ADDED TO CONTEST ");
@@ -434,9 +433,9 @@ public class ContestManager : AutoSingletonManager<ContestManager>
 			int currentcontest_id = ObscuredPrefs.GetInt("currentcontest_id", 0);
 			if(currentcontest_id > 0)
 			{
-			AutoSingletonManager<ServerInterface>.Instance.AddToContestLeaderBoardList(mContestRegId, false, currentcontest_id ,  (ServerResponse obj) => {
+			AutoSingletonManager<ServerInterface>.Instance.AddToContestLeaderBoardList(mContestRegId, false, currentcontest_id ,  (ServerResponse response) => {
 				
-				if (obj.m_status == eResponseStatus.Success)
+				if (response.m_status == eResponseStatus.Success)
 				{
 					
 					DebugUtility.Log("SUCCESSFULLY ADDED TO CONTEST ");
@@ -549,10 +548,10 @@ public class ContestManager : AutoSingletonManager<ContestManager>
 		
 		for(int i=0; i<mLevelGoalList.Count ;i++)
 		{
-			ContestLevelGoal temp = mLevelGoalList[i];
+			ContestLevelGoal goal = mLevelGoalList[i];
 		
-			if( level >= temp.fromLevel && level <= temp.toLevel)
-				return temp;
+			if( level >= goal.fromLevel && level <= goal.toLevel)
+				return goal;
 		}
 		
 		return null;
@@ -639,14 +638,14 @@ public class ContestManager : AutoSingletonManager<ContestManager>
 	
 	public void updateContestTime()
 	{
-		DateTime oldSpin = System.DateTime.Now;
+		DateTime expiryTime = System.DateTime.Now;
 		
 		if(m_contestDetails != null && !m_contestDetails.ContainsKey("isExpired") && m_contestDetails.ContainsKey("expires_on"))
 		{
 			long lasttime = (long)Convert.ToDecimal(m_contestDetails["expires_on"]);
-			oldSpin = new System.DateTime (lasttime);		
+			expiryTime = new System.DateTime (lasttime);		
 			DateTime CurrentTime = System.DateTime.Now;
-			if(oldSpin.Subtract(CurrentTime).TotalSeconds < 0)
+			if(expiryTime.Subtract(CurrentTime).TotalSeconds < 0)
 			{
 				m_contestDetails.Add("isExpired",true);
 			}
@@ -655,15 +654,15 @@ public class ContestManager : AutoSingletonManager<ContestManager>
 	
 	public void updateContestTime(int min)
 	{
-		DateTime oldSpin = System.DateTime.Now;
+		DateTime expiryTime = System.DateTime.Now;
 		System.TimeSpan ts = new System.TimeSpan (0, min, 0);
 		
-		oldSpin = System.DateTime.Now.Add(ts);
+		expiryTime = System.DateTime.Now.Add(ts);
 		
 		if(!m_contestDetails.ContainsKey("expires_on"))
-			m_contestDetails.Add("expires_on",oldSpin.Ticks);
+			m_contestDetails.Add("expires_on",expiryTime.Ticks);
 		else
-			m_contestDetails["expires_on"] = oldSpin.Ticks;
+			m_contestDetails["expires_on"] = expiryTime.Ticks;
 		
 		if(!m_contestDetails.ContainsKey("isExpired"))
 			m_contestDetails.Add("isExpired",false);
@@ -673,13 +672,13 @@ public class ContestManager : AutoSingletonManager<ContestManager>
 	}
 	public DateTime getExpireTimeForContest()
 	{
-		DateTime oldSpin = System.DateTime.Now;
+		DateTime expiryTime = System.DateTime.Now;
 
 		try
 		{
 			long earlierTime = (long)Convert.ToDecimal(m_contestDetails["expires_on"]);
 			
-			oldSpin = new System.DateTime (earlierTime);
+			expiryTime = new System.DateTime (earlierTime);
 			
 		}
 		catch
@@ -687,12 +686,12 @@ public class ContestManager : AutoSingletonManager<ContestManager>
 			int min = Convert.ToInt32(m_contestDetails["remaining_time"]);
 			System.TimeSpan ts = new System.TimeSpan (0, min, 0);
 			
-			oldSpin = System.DateTime.Now.Add(ts);
+			expiryTime = System.DateTime.Now.Add(ts);
 			
 			if(!m_contestDetails.ContainsKey("expires_on"))
-				m_contestDetails.Add("expires_on",oldSpin.Ticks);
+				m_contestDetails.Add("expires_on",expiryTime.Ticks);
 		}
-		return oldSpin;
+		return expiryTime;
 	}
 	
 	public bool isContestCompletedByUser()
@@ -700,8 +699,7 @@ public class ContestManager : AutoSingletonManager<ContestManager>
 		bool isCompleted = false;
 		if(AutoSingletonManager<GameConfigManager>.Instance.LevelProgress.Count >= getContesttartLevel())
 		{
-			long remainVal = getRemainingGoalCount();
-			if(remainVal <= 0)
+			if(getRemainingGoalCount() <= 0)
 			{
 				isCompleted = true;
 			}
@@ -729,8 +727,7 @@ public class ContestManager : AutoSingletonManager<ContestManager>
 	
 	private long getRemainingGoalCount()
 	{
-		long count = 0;
-		return count;
+		return 0;
 	}
 
 	
