@@ -83,7 +83,7 @@ public class contestScript : MonoBehaviour {
 				ObscuredPrefs.DeleteKey("PlayerLevelRange"+i); //Arrangement for level grouping
 			}
 		}
-		for(int i = 0; i < 60; i++)
+		for(int i = 0; i < GameConstants.kMaxGameLevels; i++)
 		{
 			ObscuredPrefs.SetInt("contestLevels"+i, 0); //Attempted
 			ObscuredPrefs.SetInt("contestLevelsStars"+i, 0); // Stars
@@ -110,7 +110,7 @@ public class contestScript : MonoBehaviour {
 				ObscuredPrefs.DeleteKey("PlayerLevelRange"+i); //Arrangement for level grouping
 			}
 		}
-		for(int i = 0; i < 60; i++)
+		for(int i = 0; i < GameConstants.kMaxGameLevels; i++)
 		{
 			ObscuredPrefs.SetInt("contestLevels"+i, 0); //Attempted
 			ObscuredPrefs.SetInt("contestLevelsStars"+i, 0); // Stars
@@ -253,11 +253,11 @@ public class contestScript : MonoBehaviour {
 			int levelStars = levelGoal.levelStars;
 			ObscuredPrefs.SetInt("PlayerTotalContestLevels", noOfContestLevels);
 			ObscuredPrefs.SetInt("PlayerTotalContestStars", levelStars);
-			if(level + noOfContestLevels + LevelAdditionFactor >= 60)
+			if(level + noOfContestLevels + LevelAdditionFactor >= GameConstants.kMaxGameLevels)
 			{
-				level = 60 - noOfContestLevels;
+				level = GameConstants.kMaxGameLevels - noOfContestLevels;
 			}
-			if((level + noOfContestLevels + LevelAdditionFactor < 0) || (level + noOfContestLevels + LevelAdditionFactor >= 60))
+			if((level + noOfContestLevels + LevelAdditionFactor < 0) || (level + noOfContestLevels + LevelAdditionFactor >= GameConstants.kMaxGameLevels))
 			{
 				LevelAdditionFactor = 0;
 			}
