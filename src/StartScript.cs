@@ -22,7 +22,7 @@ public class startScript : MonoBehaviour {
 	void Start () {
 		ObscuredPrefs.SetInt ("SCREENWIDTH",Screen.width);
 		ObscuredPrefs.SetInt ("SCREENHEIGHT",Screen.height);
-		ObscuredPrefs.SetFloat ("SCREENRATIO",(float)((float)Screen.width/(float)Screen.height));
+		ObscuredPrefs.SetFloat ("SCREENRATIO",(float)Screen.width/(float)Screen.height);
 
 		Application.targetFrameRate = 60;
 
