@@ -154,15 +154,15 @@ public class freeOfferScript : MonoBehaviour {
 	
 	public void CheckFreeOffers() {
 		
-		AutoSingletonManager<ServerInterface>.Instance.CheckFreeOffers(obj =>
+		AutoSingletonManager<ServerInterface>.Instance.CheckFreeOffers(response =>
 		{
 			
 	            try
 	            {
 	               
-	                if (this.gameObject != null && obj.m_status == eResponseStatus.Success)
+	                if (this.gameObject != null && response.m_status == eResponseStatus.Success)
 	                {
-				        Dictionary<string, object> extraData = obj.m_data as Dictionary<string, object>;
+				        Dictionary<string, object> extraData = response.m_data as Dictionary<string, object>;
 				         
 				        ShowFreeOfferPackDialog(extraData);
 					}
