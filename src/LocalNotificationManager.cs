@@ -53,8 +53,8 @@ public partial class LocalNotificationManager : MonoBehaviour
 	{
 		if(s_globalRef == null)
 		{
-			GameObject obj = new GameObject("LocalNotificationManager");
-			s_globalRef = obj.AddComponent<LocalNotificationManager>();
+			GameObject managerObj = new GameObject("LocalNotificationManager");
+			s_globalRef = managerObj.AddComponent<LocalNotificationManager>();
 		}
 		return s_globalRef;
 	}
