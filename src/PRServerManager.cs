@@ -364,15 +364,13 @@ public class PRServerManager : AutoSingletonManager<PRServerManager>
     private string ConvertToBase64(string utfString)
     {
         byte[] utfBytes = System.Text.Encoding.UTF8.GetBytes(utfString);
-        var str = Convert.ToBase64String(utfBytes);
-        return str;
+        return Convert.ToBase64String(utfBytes);
     }
 
     private string ConvertFromBase64(string base64String)
     {
         var bytes = Convert.FromBase64String(base64String);
-        string str = System.Text.Encoding.UTF8.GetString(bytes, 0, bytes.Length);
-        return str;
+        return System.Text.Encoding.UTF8.GetString(bytes, 0, bytes.Length);
     }
 
     private bool ContainsUnicodeCharacter(char[] input)
