@@ -104,9 +104,7 @@ public class LimitedTimeOffersManager : AutoSingletonManager<LimitedTimeOffersMa
 			}
 			
 			if (offerID != string.Empty) {
-				Dictionary<string,object> off = ((List<object>)m_offersConfig ["limited_time"]).Find (o => ((Dictionary<string,object>)o) ["id"].ToString () == offerID) as Dictionary<string,object>;
-				
-				offer = off;
+				offer = ((List<object>)m_offersConfig ["limited_time"]).Find (o => ((Dictionary<string,object>)o) ["id"].ToString () == offerID) as Dictionary<string,object>;
 			}
 		}
 		
@@ -219,15 +217,13 @@ public class LimitedTimeOffersManager : AutoSingletonManager<LimitedTimeOffersMa
 						List<string> trutlyUniqueList = new List<string> ();
 						
 						foreach (KeyValuePair<string, object> entry in m_UsersoffersConfig) {
-							string temp = entry.Key;
-							
-							string truelUnique = temp.Remove (0, 3);
+							string truelUnique = entry.Key.Remove (0, 3);
 							
 							trutlyUniqueList.Add (truelUnique);
 						}
 						
 						//Remove Expired offer Details
-						foreach (string str in trutlyUniqueList) {
+						foreach (string userOfferId in trutlyUniqueList) {
 							
 							bool isExist = false;
 							for (int i=0; i<offerData.Count; i++) {
@@ -242,14 +238,14 @@ public class LimitedTimeOffersManager : AutoSingletonManager<LimitedTimeOffersMa
 								} catch {
                                 }
 								
-								if (trutlyUnique == str) {
+								if (trutlyUnique == userOfferId) {
 									isExist = true;
 									break;
 								}
 							}
 							
 							if (!isExist) {
-								m_UsersoffersConfig.Remove ("id_" + str);
+								m_UsersoffersConfig.Remove ("id_" + userOfferId);
 							}
 						}
 						
@@ -330,7 +326,6 @@ public class LimitedTimeOffersManager : AutoSingletonManager<LimitedTimeOffersMa
 		
 		double totalPrice = (100 / (100 - System.Convert.ToDouble (discount))) * price;
 		
-		string fPrice = priceArray [0] + " " + string.Format ("{0:0.00}", totalPrice);
-		return fPrice;
+		return priceArray [0] + " " + string.Format ("{0:0.00}", totalPrice);
 	}
 }
