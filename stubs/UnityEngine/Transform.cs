@@ -1,6 +1,6 @@
 // Stand-in for the Unity engine's Transform/RectTransform: a real parent/child hierarchy with local and
 // world position, rotation and scale. GetChild past the children there gives a blank child (the scene's
-// missing objects), as DESIGN.md sets out.
+// missing objects).
 using System.Collections;
 using System.Collections.Generic;
 
