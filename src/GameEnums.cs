@@ -69,24 +69,21 @@ public enum UserGender
 	Female = 1,
 }
 
-// Whether a rewarded video can be offered. AdManager raises eNoAd, logicScript tests eNotAvaiable: one value.
+// Whether a rewarded video can be offered.
 public enum AdAvialalityStatus
 {
 	eShowFreeAd = 0,
 	eNoAd = 1,
-	eNotAvaiable = eNoAd,
 	eWaitTillInterval = 2,
 	eQuataForTheDayIsOver = 3,
 }
 
 // A video reward. The value indexes ad_networks_new.json "rewards" [coin, gold bar, energy, moves] and is
 // the distribution position AdManager casts back (0..3); eNone is no reward and indexes nothing.
-// AdManager sets eCoin, rewardsScript tests eCoins: one value.
 public enum RewardType
 {
 	eNone = -1,
 	eCoin = 0,
-	eCoins = eCoin,
 	eGoldBar = 1,
 	eEnergy = 2,
 	eMoves = 3,

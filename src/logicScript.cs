@@ -1560,7 +1560,7 @@ public class logicScript : MonoBehaviour {
 				enrergyBtn.interactable = true;
 			}
 		} else if (availablilityStatus == AdAvialalityStatus.eQuataForTheDayIsOver
-			|| availablilityStatus == AdAvialalityStatus.eNotAvaiable) {
+			|| availablilityStatus == AdAvialalityStatus.eNoAd) {
 			if (enrergyRemTimeTxtObj.activeSelf) {
 				enrergyRemTimeTxtObj.SetActive (false);
 				extraTxt.color = new Color (156.0f / 255.0f, 132.0f / 255, 22.0f / 255);

@@ -34,7 +34,7 @@ public class rewardsScript : MonoBehaviour {
 		mCurrentRewardInfo = rewardInfo;
 		this.mOnAdRewardedClaimedCallBack = onAdRewardedClaimedClbk;
 		
-		if(rewardInfo.mRewardType ==  RewardType.eCoins) {
+		if(rewardInfo.mRewardType ==  RewardType.eCoin) {
 			ShowRewardCoins(rewardInfo.mRewardAmount);
 			LeanTween.moveLocal(mRewardObj,new Vector3(0f,0f,0f),0.5f).setEase(LeanTweenType.easeInQuad);
 		}else if(rewardInfo.mRewardType == RewardType.eEnergy) {
@@ -49,7 +49,7 @@ public class rewardsScript : MonoBehaviour {
 	
 	public void OnClaimBtnClick() {
 		Boolean isVideoSuccess = false;
-		if(mCurrentRewardInfo.mRewardType ==  RewardType.eCoins) {
+		if(mCurrentRewardInfo.mRewardType ==  RewardType.eCoin) {
 			isVideoSuccess = true;
 			mMainObj.GetComponent<maingamescript>().addToTotalCoins(mCurrentRewardInfo.mRewardAmount);
 			maingamescript.inappSuccessCoins = true;
