@@ -47,11 +47,11 @@ public class spriteAnimScript : MonoBehaviour
 
 	public bool AIEnabled;
 
-	private spriteAnimScript.FightAction fAction;
+	private FightAction fAction;
 
-	private spriteAnimScript.AIStateType aiState;
+	private AIStateType aiState;
 
-	private spriteAnimScript.AIType aiType;
+	private AIType aiType;
 
 	private GameObject opponentObj;
 
@@ -277,7 +277,7 @@ public class spriteAnimScript : MonoBehaviour
 
 	private void Start()
 	{
-		playerPos = base.transform.position;
+		playerPos = transform.position;
 		logicObj = GameObject.FindGameObjectWithTag("logic");
 		if (AIEnabled)
 		{
@@ -308,27 +308,27 @@ public class spriteAnimScript : MonoBehaviour
 
 	public void setAIType(int _index)
 	{
-		int unusedRoll = UnityEngine.Random.Range(0, 12);
+		UnityEngine.Random.Range(0, 12);
 		AILEVEL = _index;
 		if (AILEVEL == 1)
 		{
-			aiType = spriteAnimScript.AIType.SLOW;
+			aiType = AIType.SLOW;
 		}
 		if (AILEVEL == 2)
 		{
-			aiType = spriteAnimScript.AIType.MEDIUM;
+			aiType = AIType.MEDIUM;
 		}
 		if (AILEVEL == 3)
 		{
-			aiType = spriteAnimScript.AIType.FAST;
+			aiType = AIType.FAST;
 		}
 		if (AILEVEL == 4)
 		{
-			aiType = spriteAnimScript.AIType.WARRIOR;
+			aiType = AIType.WARRIOR;
 		}
 		if (AILEVEL == 5)
 		{
-			aiType = spriteAnimScript.AIType.BRUCELEE;
+			aiType = AIType.BRUCELEE;
 		}
 	}
 
@@ -347,14 +347,14 @@ public class spriteAnimScript : MonoBehaviour
 		return totalhealthVal;
 	}
 
-	private void setAIState(spriteAnimScript.AIStateType _type)
+	private void setAIState(AIStateType _type)
 	{
 		aiState = _type;
-		if (_type == spriteAnimScript.AIStateType.BLOCK)
+		if (_type == AIStateType.BLOCK)
 		{
-			setAction(spriteAnimScript.FightAction.BLOCK);
+			setAction(FightAction.BLOCK);
 		}
-		if (_type == spriteAnimScript.AIStateType.HURT)
+		if (_type == AIStateType.HURT)
 		{
 			if (opponentObj.GetComponent<spriteAnimScript>().getSpecialAttackStatus())
 			{
@@ -362,57 +362,57 @@ public class spriteAnimScript : MonoBehaviour
 				sphurtinprogressTimer = 0f;
 				if (opponentObj.GetComponent<spriteAnimScript>().getSpecialAttackIndex() == 1)
 				{
-					setAction(spriteAnimScript.FightAction.HURTSP1);
+					setAction(FightAction.HURTSP1);
 				}
 				if (opponentObj.GetComponent<spriteAnimScript>().getSpecialAttackIndex() == 2)
 				{
-					setAction(spriteAnimScript.FightAction.HURTSP2);
+					setAction(FightAction.HURTSP2);
 				}
 				if (opponentObj.GetComponent<spriteAnimScript>().getSpecialAttackIndex() == 3)
 				{
-					setAction(spriteAnimScript.FightAction.HURTSP3);
+					setAction(FightAction.HURTSP3);
 				}
 			}
 			else if (!sphurtinprogress)
 			{
-				setAction(spriteAnimScript.FightAction.HURT);
+				setAction(FightAction.HURT);
 			}
 		}
-		if (_type == spriteAnimScript.AIStateType.DIE)
+		if (_type == AIStateType.DIE)
 		{
-			setAction(spriteAnimScript.FightAction.DIE);
+			setAction(FightAction.DIE);
 		}
-		if (_type == spriteAnimScript.AIStateType.VICTORY)
+		if (_type == AIStateType.VICTORY)
 		{
-			setAction(spriteAnimScript.FightAction.VICTORY);
+			setAction(FightAction.VICTORY);
 		}
-		if (_type == spriteAnimScript.AIStateType.SPATTACK)
+		if (_type == AIStateType.SPATTACK)
 		{
 			DebugUtility.Log("***AI SP HIT!  " + aiatktime);
 			ai_spatkAnimProgress = true;
 			ai_spatkAnimProgressTimer = 0f;
 			aiatktime = 0f;
-			UnityEngine.Camera.main.GetComponent<camScript>().triggerZoomIn();
+			Camera.main.GetComponent<camScript>().triggerZoomIn();
 			int specialRoll = UnityEngine.Random.Range(0, 10);
 			if (specialRoll <= 3)
 			{
-				setAction(spriteAnimScript.FightAction.SPECIAL1);
+				setAction(FightAction.SPECIAL1);
 			}
 			if (specialRoll > 3 && specialRoll <= 6)
 			{
-				setAction(spriteAnimScript.FightAction.SPECIAL2);
+				setAction(FightAction.SPECIAL2);
 			}
 			else if (specialRoll > 6)
 			{
-				setAction(spriteAnimScript.FightAction.SPECIAL3);
+				setAction(FightAction.SPECIAL3);
 			}
 			soundObj.GetComponent<soundScript>().playOpponentSpecialAtkSound();
 		}
-		if (_type == spriteAnimScript.AIStateType.ATTACK)
+		if (_type == AIStateType.ATTACK)
 		{
 			aiatktime = 0f;
 			fightAnimInProgress = true;
-			UnityEngine.Camera.main.GetComponent<camScript>().triggerZoomIn();
+			Camera.main.GetComponent<camScript>().triggerZoomIn();
 			repeatattackCount++;
 			if (fightCount >= 3)
 			{
@@ -424,19 +424,19 @@ public class spriteAnimScript : MonoBehaviour
 			}
 			if (fightCount == 0)
 			{
-				setAction(spriteAnimScript.FightAction.PUNCH1);
+				setAction(FightAction.PUNCH1);
 			}
 			if (fightCount == 1)
 			{
-				setAction(spriteAnimScript.FightAction.PUNCH2);
+				setAction(FightAction.PUNCH2);
 			}
 			if (fightCount == 2)
 			{
-				setAction(spriteAnimScript.FightAction.KICK1);
+				setAction(FightAction.KICK1);
 			}
 			if (fightCount == 3)
 			{
-				setAction(spriteAnimScript.FightAction.PUNCH1);
+				setAction(FightAction.PUNCH1);
 			}
 			comboCount++;
 			checkForCombo();
@@ -460,7 +460,7 @@ public class spriteAnimScript : MonoBehaviour
 	public void setPosition(Vector3 _pos)
 	{
 		playerPos = _pos;
-		base.transform.position = playerPos;
+		transform.position = playerPos;
 	}
 
 	private void movePlayer()
@@ -481,12 +481,12 @@ public class spriteAnimScript : MonoBehaviour
 		opponentPos = opponentObj.transform.position;
 		if (AIEnabled)
 		{
-			base.transform.position -= base.transform.right * moveStep;
+			transform.position -= transform.right * moveStep;
 			opponentObj.transform.position -= opponentObj.transform.right * moveStep;
 		}
 		else
 		{
-			base.transform.position += base.transform.right * moveStep;
+			transform.position += transform.right * moveStep;
 			opponentObj.transform.position += opponentObj.transform.right * moveStep;
 		}
 	}
@@ -512,7 +512,7 @@ public class spriteAnimScript : MonoBehaviour
 			moveonhurtTimer = 0f;
 			moveonhurtstatus = false;
 			specialMoveStatus = false;
-			setAction(spriteAnimScript.FightAction.IDLE);
+			setAction(FightAction.IDLE);
 			DebugUtility.Log("**end of special attack");
 			hudObj.GetComponent<hudScript>().retriggerSpecialMovePostUse();
 			opponentObj.GetComponent<spriteAnimScript>().resetAttack();
@@ -532,7 +532,7 @@ public class spriteAnimScript : MonoBehaviour
 		takeDamageStatus = false;
 	}
 
-	private void setAction(spriteAnimScript.FightAction _action)
+	private void setAction(FightAction _action)
 	{
 		Dictionary<string, object> attributes = new Dictionary<string, object>();
 		float speed = 1.2f;
@@ -543,7 +543,7 @@ public class spriteAnimScript : MonoBehaviour
 			return;
 		}
 		renderObj.GetComponent<Animator>().speed = speed;
-		if (_action == spriteAnimScript.FightAction.IDLE)
+		if (_action == FightAction.IDLE)
 		{
 			if (blockStatus)
 			{
@@ -551,7 +551,7 @@ public class spriteAnimScript : MonoBehaviour
 			}
 			Camera.main.GetComponent<camScript>().resetZoomIn();
 		}
-		if (_action == spriteAnimScript.FightAction.PUNCH1)
+		if (_action == FightAction.PUNCH1)
 		{
 			if (!AIEnabled)
 			{
@@ -594,7 +594,7 @@ public class spriteAnimScript : MonoBehaviour
 			}
 			fightAnimInProgress = true;
 		}
-		if (_action == spriteAnimScript.FightAction.PUNCH2)
+		if (_action == FightAction.PUNCH2)
 		{
 			if (!AIEnabled)
 			{
@@ -641,7 +641,7 @@ public class spriteAnimScript : MonoBehaviour
 			}
 			fightAnimInProgress = true;
 		}
-		if (_action == spriteAnimScript.FightAction.KICK1)
+		if (_action == FightAction.KICK1)
 		{
 			if (!AIEnabled)
 			{
@@ -680,7 +680,7 @@ public class spriteAnimScript : MonoBehaviour
 			}
 			fightAnimInProgress = true;
 		}
-		if (_action == spriteAnimScript.FightAction.KICK2)
+		if (_action == FightAction.KICK2)
 		{
 			if (!AIEnabled)
 			{
@@ -692,7 +692,7 @@ public class spriteAnimScript : MonoBehaviour
 			renderObj.GetComponent<Animator>().CrossFade("attack2", 0.1f, -1, 0.1f);
 			fightAnimInProgress = true;
 		}
-		if (_action == spriteAnimScript.FightAction.BLOCK)
+		if (_action == FightAction.BLOCK)
 		{
 			if (!AIEnabled)
 			{
@@ -703,31 +703,31 @@ public class spriteAnimScript : MonoBehaviour
 			}
 			renderObj.GetComponent<Animator>().CrossFade("bodyblock", 0.05f, -1, 0f);
 		}
-		if (_action == spriteAnimScript.FightAction.DIE)
+		if (_action == FightAction.DIE)
 		{
 			renderObj.GetComponent<Animator>().CrossFade("death", 0.1f, -1, 0f);
 		}
-		if (_action == spriteAnimScript.FightAction.HURT)
+		if (_action == FightAction.HURT)
 		{
 			renderObj.GetComponent<Animator>().CrossFade("hurt1", 0.1f, -1, 0.1f);
 		}
-		if (_action == spriteAnimScript.FightAction.HURTSP1)
+		if (_action == FightAction.HURTSP1)
 		{
 			renderObj.GetComponent<Animator>().CrossFade("specialattack1_hurt1", 0.1f, -1, 0f);
 		}
-		if (_action == spriteAnimScript.FightAction.HURTSP2)
+		if (_action == FightAction.HURTSP2)
 		{
 			renderObj.GetComponent<Animator>().CrossFade("specialattack2_hurt2", 0.1f, -1, 0f);
 		}
-		if (_action == spriteAnimScript.FightAction.HURTSP3)
+		if (_action == FightAction.HURTSP3)
 		{
 			renderObj.GetComponent<Animator>().CrossFade("specialattack3_hurt3", 0.1f, -1, 0f);
 		}
-		if (_action == spriteAnimScript.FightAction.VICTORY)
+		if (_action == FightAction.VICTORY)
 		{
 			renderObj.GetComponent<Animator>().CrossFade("victory", 0.2f, -1, 0f);
 		}
-		if (_action == spriteAnimScript.FightAction.SPECIAL1)
+		if (_action == FightAction.SPECIAL1)
 		{
 			if (!AIEnabled)
 			{
@@ -762,7 +762,7 @@ public class spriteAnimScript : MonoBehaviour
 			}
 			DebugUtility.Log("*****sp1");
 		}
-		if (_action == spriteAnimScript.FightAction.SPECIAL2)
+		if (_action == FightAction.SPECIAL2)
 		{
 			if (!AIEnabled)
 			{
@@ -797,7 +797,7 @@ public class spriteAnimScript : MonoBehaviour
 			}
 			DebugUtility.Log("*****sp2");
 		}
-		if (_action == spriteAnimScript.FightAction.SPECIAL3)
+		if (_action == FightAction.SPECIAL3)
 		{
 			if (!AIEnabled)
 			{
@@ -862,7 +862,7 @@ public class spriteAnimScript : MonoBehaviour
 
 	public void triggerVictory()
 	{
-		DebugUtility.Log("victory! - " + base.name);
+		DebugUtility.Log("victory! - " + name);
 		logicObj.GetComponent<logicScript>().hideLights();
 		gameOverStatus = true;
 		opponentObj.GetComponent<spriteAnimScript>().setGameOverStatus(true);
@@ -884,11 +884,11 @@ public class spriteAnimScript : MonoBehaviour
 		blockStatus = false;
 		if (AIEnabled)
 		{
-			setAIState(spriteAnimScript.AIStateType.DIE);
+			setAIState(AIStateType.DIE);
 		}
 		else
 		{
-			setAction(spriteAnimScript.FightAction.DIE);
+			setAction(FightAction.DIE);
 		}
 		gameOverStatus = true;
 		opponentObj.GetComponent<spriteAnimScript>().setGameOverStatus(true);
@@ -927,7 +927,7 @@ public class spriteAnimScript : MonoBehaviour
 		if (AIEnabled)
 		{
 			soundObj.GetComponent<soundScript>().playOpponentHurtSound();
-			setAIState(spriteAnimScript.AIStateType.HURT);
+			setAIState(AIStateType.HURT);
 			if (!godMode && logicObj.GetComponent<logicScript>().getTutorialStatus() == 0)
 			{
 				if (opponentObj.GetComponent<spriteAnimScript>().getSpecialAttackStatus() || bypassSPATK)
@@ -980,7 +980,7 @@ public class spriteAnimScript : MonoBehaviour
 			}
 			if (!opponentObj.GetComponent<spriteAnimScript>().getHurtStatus())
 			{
-				setAction(spriteAnimScript.FightAction.HURT);
+				setAction(FightAction.HURT);
 			}
 			else
 			{
@@ -1064,7 +1064,7 @@ public class spriteAnimScript : MonoBehaviour
 		{
 			checkForRotateStatus = false;
 		}
-		float distance = Vector3.Distance(new Vector3(2.37f, 0f, 0.31f), base.transform.position);
+		float distance = Vector3.Distance(new Vector3(2.37f, 0f, 0.31f), transform.position);
 		if (distance >= 5f)
 		{
 			checkForRotateStatus = true;
@@ -1104,7 +1104,7 @@ public class spriteAnimScript : MonoBehaviour
 	private float getHurtAnimTime()
 	{
 		float result = 0.35f;
-		if (fAction == spriteAnimScript.FightAction.PUNCH1)
+		if (fAction == FightAction.PUNCH1)
 		{
 			if (modelType == 0)
 			{
@@ -1134,7 +1134,7 @@ public class spriteAnimScript : MonoBehaviour
 				result = 0.2f;
 			}
 		}
-		if (fAction == spriteAnimScript.FightAction.PUNCH2)
+		if (fAction == FightAction.PUNCH2)
 		{
 			if (modelType == 0)
 			{
@@ -1164,7 +1164,7 @@ public class spriteAnimScript : MonoBehaviour
 				result = 0.2f;
 			}
 		}
-		if (fAction == spriteAnimScript.FightAction.KICK1)
+		if (fAction == FightAction.KICK1)
 		{
 			if (modelType == 0)
 			{
@@ -1186,7 +1186,7 @@ public class spriteAnimScript : MonoBehaviour
 				result = 0.2f;
 			}
 		}
-		if (fAction == spriteAnimScript.FightAction.KICK2)
+		if (fAction == FightAction.KICK2)
 		{
 			if (modelType == 0)
 			{
@@ -1197,7 +1197,7 @@ public class spriteAnimScript : MonoBehaviour
 				result = 0.2f;
 			}
 		}
-		if (fAction == spriteAnimScript.FightAction.SPECIAL1)
+		if (fAction == FightAction.SPECIAL1)
 		{
 			if (modelType == 0)
 			{
@@ -1208,7 +1208,7 @@ public class spriteAnimScript : MonoBehaviour
 				result = 0.45f;
 			}
 		}
-		if (fAction == spriteAnimScript.FightAction.SPECIAL2)
+		if (fAction == FightAction.SPECIAL2)
 		{
 			if (modelType == 0)
 			{
@@ -1219,7 +1219,7 @@ public class spriteAnimScript : MonoBehaviour
 				result = 0.45f;
 			}
 		}
-		if (fAction == spriteAnimScript.FightAction.SPECIAL3)
+		if (fAction == FightAction.SPECIAL3)
 		{
 			if (modelType == 0)
 			{
@@ -1239,7 +1239,7 @@ public class spriteAnimScript : MonoBehaviour
 		resetSpecialAttackStatus();
 		opponentObj.GetComponent<spriteAnimScript>().resetSpecialAttackStatus();
 		actionStatus = false;
-		setAction(spriteAnimScript.FightAction.IDLE);
+		setAction(FightAction.IDLE);
 		fightAnimInProgress = false;
 		attackAnimOver = true;
 		gethurtForSpecialAttack = false;
@@ -1309,11 +1309,11 @@ public class spriteAnimScript : MonoBehaviour
 				DebugUtility.Log("SWIPE!" + swipeDistance);
 				playerRegisterHitStatus = true;
 				swipeStatus = true;
-				setAction(spriteAnimScript.FightAction.KICK1);
+				setAction(FightAction.KICK1);
 				hurtOnSwipe = true;
 				triggerFightState = 0f;
 				fightAnimInProgress = true;
-				UnityEngine.Camera.main.GetComponent<camScript>().triggerZoomIn();
+				Camera.main.GetComponent<camScript>().triggerZoomIn();
 				soundObj.GetComponent<soundScript>().playPlayerKickSound();
 				actionStatus = true;
 				actionTimer = 0f;
@@ -1353,19 +1353,19 @@ public class spriteAnimScript : MonoBehaviour
 				}
 				if (fightCount == 0)
 				{
-					setAction(spriteAnimScript.FightAction.PUNCH1);
+					setAction(FightAction.PUNCH1);
 				}
 				if (fightCount == 1)
 				{
-					setAction(spriteAnimScript.FightAction.PUNCH2);
+					setAction(FightAction.PUNCH2);
 				}
 				if (fightCount == 2)
 				{
-					setAction(spriteAnimScript.FightAction.PUNCH1);
+					setAction(FightAction.PUNCH1);
 				}
 				if (fightCount == 3)
 				{
-					setAction(spriteAnimScript.FightAction.PUNCH2);
+					setAction(FightAction.PUNCH2);
 				}
 				attackCount++;
 				attackAnimOver = false;
@@ -1393,7 +1393,7 @@ public class spriteAnimScript : MonoBehaviour
 			touchTime = 0f;
 			if (blockStatus)
 			{
-				setAction(spriteAnimScript.FightAction.IDLE);
+				setAction(FightAction.IDLE);
 				DebugUtility.Log("idle 2");
 			}
 			blockStatus = false;
@@ -1409,12 +1409,12 @@ public class spriteAnimScript : MonoBehaviour
 					if (blockStatus)
 					{
 						DebugUtility.Log("*Action started, but Block executed, so cancel ATK");
-						setAction(spriteAnimScript.FightAction.BLOCK);
+						setAction(FightAction.BLOCK);
 					}
 					else if (hurtStatus)
 					{
 						DebugUtility.Log("*Action started, but HURT executed, so cancel ATK");
-						setAction(spriteAnimScript.FightAction.HURT);
+						setAction(FightAction.HURT);
 					}
 					else
 					{
@@ -1457,7 +1457,7 @@ public class spriteAnimScript : MonoBehaviour
 				attackAnimOver = true;
 				actionStatus = false;
 				fightAnimInProgress = false;
-				UnityEngine.Camera.main.GetComponent<camScript>().resetZoomIn();
+				Camera.main.GetComponent<camScript>().resetZoomIn();
 			}
 		}
 		if (touchStatus && !blockStatus && swipeDistance < 20f && !currAtkStatus)
@@ -1470,7 +1470,7 @@ public class spriteAnimScript : MonoBehaviour
 				soundObj.GetComponent<soundScript>().playPlayerBlockSound();
 				blockStatus = true;
 				blockCount++;
-				setAction(spriteAnimScript.FightAction.BLOCK);
+				setAction(FightAction.BLOCK);
 				currAtkStatus = false;
 				DebugUtility.Log("Player BLOCK!");
 				if (logicObj.GetComponent<logicScript>().getTutorialStatus() > 0 && (logicObj.GetComponent<logicScript>().getTutorialStatus() == 9 || logicObj.GetComponent<logicScript>().getTutorialStatus() == 10 || logicObj.GetComponent<logicScript>().getTutorial1State() == 11 || logicObj.GetComponent<logicScript>().getTutorial1State() == 12))
@@ -1575,12 +1575,12 @@ public class spriteAnimScript : MonoBehaviour
 		blockoutStatus = false;
 		attackCount = 0;
 		fightTime = 0f;
-		setAction(spriteAnimScript.FightAction.IDLE);
+		setAction(FightAction.IDLE);
 		float _progressVal = 0f;
 		if (AIEnabled)
 		{
 			playerPos = new Vector3(-2.146f, 0.83f, 0.228f);
-			base.transform.position = playerPos;
+			transform.position = playerPos;
 			opponentObj = GameObject.FindGameObjectWithTag("Player");
 			opponentPos = new Vector3(-3.12f, 0.83f, 0f);
 			_progressVal = healthVal / totalhealthVal;
@@ -1589,7 +1589,7 @@ public class spriteAnimScript : MonoBehaviour
 		else
 		{
 			playerPos = new Vector3(-3.12f, 0.83f, 0f);
-			base.transform.position = playerPos;
+			transform.position = playerPos;
 			opponentObj = GameObject.FindGameObjectWithTag("opponent");
 			opponentPos = new Vector3(-2.2997f, 0.83f, 0.228f);
 			_progressVal = healthVal / totalhealthVal;
@@ -1603,7 +1603,7 @@ public class spriteAnimScript : MonoBehaviour
 		{
 			renderObj.transform.localPosition = new Vector3(0f, -0.789f, 0f);
 		}
-		base.transform.eulerAngles = new Vector3(0f, 0f, 0f);
+		transform.eulerAngles = new Vector3(0f, 0f, 0f);
 		hudObj = GameObject.FindGameObjectWithTag("hud");
 		soundObj = GameObject.FindGameObjectWithTag("soundobj");
 	}
@@ -1630,13 +1630,13 @@ public class spriteAnimScript : MonoBehaviour
 		}
 		if (opponentObj.GetComponent<spriteAnimScript>().getRepeatAttackCount() >= 7 && !blockoutStatus)
 		{
-			int unusedRoll = UnityEngine.Random.Range(0, 10);
+			UnityEngine.Random.Range(0, 10);
 			opponentObj.GetComponent<spriteAnimScript>().resetRepeatAttackCount();
 			aiblocktime = UnityEngine.Random.Range(1f, 3f);
 			aiblocktimer = 0f;
 			blockoutStatus = true;
 			blockStatus = true;
-			setAIState(spriteAnimScript.AIStateType.BLOCK);
+			setAIState(AIStateType.BLOCK);
 			DebugUtility.Log("AI - BLOCK - repeat attack, time " + aiblocktime);
 			soundObj.GetComponent<soundScript>().playOpponentBlockSound();
 		}
@@ -1650,7 +1650,7 @@ public class spriteAnimScript : MonoBehaviour
 			{
 				triggerFightState = 0f;
 				currAtkStatus = false;
-				setAIState(spriteAnimScript.AIStateType.ATTACK);
+				setAIState(AIStateType.ATTACK);
 				actionStatus = true;
 				actionTimer = 0f;
 				checkForRotate();
@@ -1690,7 +1690,7 @@ public class spriteAnimScript : MonoBehaviour
 				blockcutTime = UnityEngine.Random.Range(3f, 8f);
 				DebugUtility.Log("AI - disable block, trigger spatk, next time " + blockcutTime);
 				triggerFightState = 0f;
-				setAIState(spriteAnimScript.AIStateType.SPATTACK);
+				setAIState(AIStateType.SPATTACK);
 				aiSpecialMoveStatus = true;
 				actionStatus = true;
 				actionTimer = 0f;
@@ -1708,7 +1708,7 @@ public class spriteAnimScript : MonoBehaviour
 					nextAtkRange = UnityEngine.Random.Range(4f, 5f);
 					triggerFightState = 0f;
 					currAtkStatus = false;
-					setAIState(spriteAnimScript.AIStateType.ATTACK);
+					setAIState(AIStateType.ATTACK);
 					actionStatus = true;
 					actionTimer = 0f;
 					checkForRotate();
@@ -1727,7 +1727,7 @@ public class spriteAnimScript : MonoBehaviour
 					nextAtkRange = UnityEngine.Random.Range(3f, 3.8f);
 					triggerFightState = 0f;
 					currAtkStatus = false;
-					setAIState(spriteAnimScript.AIStateType.ATTACK);
+					setAIState(AIStateType.ATTACK);
 					actionStatus = true;
 					actionTimer = 0f;
 					checkForRotate();
@@ -1746,7 +1746,7 @@ public class spriteAnimScript : MonoBehaviour
 					nextAtkRange = UnityEngine.Random.Range(2f, 2.75f);
 					triggerFightState = 0f;
 					currAtkStatus = false;
-					setAIState(spriteAnimScript.AIStateType.ATTACK);
+					setAIState(AIStateType.ATTACK);
 					actionStatus = true;
 					actionTimer = 0f;
 					checkForRotate();
@@ -1765,7 +1765,7 @@ public class spriteAnimScript : MonoBehaviour
 					nextAtkRange = UnityEngine.Random.Range(1.2f, 1.7f);
 					triggerFightState = 0f;
 					currAtkStatus = false;
-					setAIState(spriteAnimScript.AIStateType.ATTACK);
+					setAIState(AIStateType.ATTACK);
 					actionStatus = true;
 					actionTimer = 0f;
 					checkForRotate();
@@ -1798,7 +1798,7 @@ public class spriteAnimScript : MonoBehaviour
 				DebugUtility.Log("AI SPECIAL ATTACK!");
 				aispecialatktimer = 0f;
 				aispecialatkMaxTime = UnityEngine.Random.Range(5f, 15f);
-				setAIState(spriteAnimScript.AIStateType.SPATTACK);
+				setAIState(AIStateType.SPATTACK);
 				triggerFightState = 0f;
 			}
 			else
@@ -1811,7 +1811,7 @@ public class spriteAnimScript : MonoBehaviour
 	private void processFightLevel()
 	{
 		fightTime += Time.deltaTime;
-		if (aiType == spriteAnimScript.AIType.SLOW)
+		if (aiType == AIType.SLOW)
 		{
 			if (fightTime <= 10f)
 			{
@@ -1830,7 +1830,7 @@ public class spriteAnimScript : MonoBehaviour
 				enableAISpecialAttack = true;
 			}
 		}
-		if (aiType == spriteAnimScript.AIType.MEDIUM)
+		if (aiType == AIType.MEDIUM)
 		{
 			if (fightTime <= 5f)
 			{
@@ -1849,7 +1849,7 @@ public class spriteAnimScript : MonoBehaviour
 				enableAISpecialAttack = true;
 			}
 		}
-		if (aiType == spriteAnimScript.AIType.FAST)
+		if (aiType == AIType.FAST)
 		{
 			if (fightTime <= 20f)
 			{
@@ -1864,7 +1864,7 @@ public class spriteAnimScript : MonoBehaviour
 				enableAISpecialAttack = true;
 			}
 		}
-		if (aiType == spriteAnimScript.AIType.WARRIOR)
+		if (aiType == AIType.WARRIOR)
 		{
 			if (fightTime <= 10f)
 			{
@@ -1879,7 +1879,7 @@ public class spriteAnimScript : MonoBehaviour
 				enableAISpecialAttack = true;
 			}
 		}
-		if (aiType == spriteAnimScript.AIType.BRUCELEE)
+		if (aiType == AIType.BRUCELEE)
 		{
 			fightLevel = 3;
 			if (fightTime > 10f)
@@ -1916,7 +1916,7 @@ public class spriteAnimScript : MonoBehaviour
 			if (blockouttimer >= aiblocktime)
 			{
 				triggerFightState = 0f;
-				setAIState(spriteAnimScript.AIStateType.ATTACK);
+				setAIState(AIStateType.ATTACK);
 				actionStatus = true;
 				actionTimer = 0f;
 				checkForRotate();
@@ -1967,7 +1967,7 @@ public class spriteAnimScript : MonoBehaviour
 				takeDamageStatus = false;
 				actionStatus = false;
 				fightAnimInProgress = false;
-				UnityEngine.Camera.main.GetComponent<camScript>().resetZoomIn();
+				Camera.main.GetComponent<camScript>().resetZoomIn();
 				aiSpecialMoveStatus = false;
 				currAtkStatus = false;
 				actionTimer = 0f;
@@ -2027,18 +2027,18 @@ public class spriteAnimScript : MonoBehaviour
 
 	public void rotateOpponent()
 	{
-		base.transform.eulerAngles = opponentObj.transform.eulerAngles;
+		transform.eulerAngles = opponentObj.transform.eulerAngles;
 	}
 
 	public void rotatePlayer()
 	{
 		if (!AIEnabled)
 		{
-			base.transform.RotateAround(opponentObj.transform.position, new Vector3(0f, 1f, 0f), Time.deltaTime * 150f);
+			transform.RotateAround(opponentObj.transform.position, new Vector3(0f, 1f, 0f), Time.deltaTime * 150f);
 		}
 		else
 		{
-			base.transform.RotateAround(opponentObj.transform.position, new Vector3(0f, 1f, 0f), -Time.deltaTime * 150f);
+			transform.RotateAround(opponentObj.transform.position, new Vector3(0f, 1f, 0f), -Time.deltaTime * 150f);
 		}
 		opponentObj.GetComponent<spriteAnimScript>().rotateOpponent();
 	}
@@ -2107,21 +2107,21 @@ public class spriteAnimScript : MonoBehaviour
 					{
 						hudObj.GetComponent<hudScript>().triggerResultScreen();
 					}
-					if (UnityEngine.Camera.main.GetComponent<camScript>() != null)
+					if (Camera.main.GetComponent<camScript>() != null)
 					{
-						UnityEngine.Camera.main.GetComponent<camScript>().triggerGameOverCamera(AIEnabled);
+						Camera.main.GetComponent<camScript>().triggerGameOverCamera(AIEnabled);
 					}
 				});
 				lastHitImpact = false;
 				if (AIEnabled)
 				{
-					setAIState(spriteAnimScript.AIStateType.VICTORY);
+					setAIState(AIStateType.VICTORY);
 				}
 				else
 				{
 					soundObj.GetComponent<soundScript>().playVictoryMusic();
-					setAction(spriteAnimScript.FightAction.VICTORY);
-					UnityEngine.Camera.main.GetComponent<camScript>().triggerEndOfFight();
+					setAction(FightAction.VICTORY);
+					Camera.main.GetComponent<camScript>().triggerEndOfFight();
 					LeanTween.delayedCall(3f, delegate
 					{
 						renderObj.GetComponent<Animator>().CrossFade("alert", 0.1f, -1, 0f);
@@ -2157,7 +2157,7 @@ public class spriteAnimScript : MonoBehaviour
 				if (AIEnabled && logicObj.GetComponent<logicScript>().getTutorialStatus() == 0)
 				{
 					triggerFightState = 0f;
-					setAIState(spriteAnimScript.AIStateType.ATTACK);
+					setAIState(AIStateType.ATTACK);
 					actionStatus = true;
 					actionTimer = 0f;
 					checkForRotate();
@@ -2212,11 +2212,11 @@ public class spriteAnimScript : MonoBehaviour
 		if (opponentHealthAfterHit <= 0f)
 		{
 			finalSPATKInProgress = true;
-			setAction(spriteAnimScript.FightAction.KICK1);
+			setAction(FightAction.KICK1);
 			hurtOnSwipe = true;
 			triggerFightState = 0f;
 			fightAnimInProgress = true;
-			UnityEngine.Camera.main.GetComponent<camScript>().triggerZoomIn();
+			Camera.main.GetComponent<camScript>().triggerZoomIn();
 			soundObj.GetComponent<soundScript>().playPlayerKickSound();
 			actionStatus = true;
 			actionTimer = 0f;
@@ -2239,19 +2239,19 @@ public class spriteAnimScript : MonoBehaviour
 		if (_num == 1)
 		{
 			specialAttack1Status = true;
-			setAction(spriteAnimScript.FightAction.SPECIAL3);
+			setAction(FightAction.SPECIAL3);
 			soundObj.GetComponent<soundScript>().playPlayerSpecialAtkSound();
 		}
 		if (_num == 2)
 		{
 			specialAttack2Status = true;
-			setAction(spriteAnimScript.FightAction.SPECIAL2);
+			setAction(FightAction.SPECIAL2);
 			soundObj.GetComponent<soundScript>().playPlayerSpecialAtkSound();
 		}
 		if (_num == 3)
 		{
 			specialAttack3Status = true;
-			setAction(spriteAnimScript.FightAction.SPECIAL1);
+			setAction(FightAction.SPECIAL1);
 			soundObj.GetComponent<soundScript>().playPlayerSpecialAtkSound();
 		}
 		triggerMoveOnHurt();
