@@ -44,16 +44,16 @@ public class camScript : MonoBehaviour
             reset();
             levelObj.transform.localScale = new Vector3(0,0,0);
             levelnumPS.SetActive(false);
-            float xxscreenRatio = ObscuredPrefs.GetFloat("SCREENRATIO");
-            if (xxscreenRatio >= 1.48f && xxscreenRatio<= 1.52f)
+            float screenRatio = ObscuredPrefs.GetFloat("SCREENRATIO");
+            if (screenRatio >= 1.48f && screenRatio<= 1.52f)
             {
                 levelnumPS.transform.position = new Vector3(6,1.2f,1.23f);
             }
-            if (xxscreenRatio >= 1.58f && xxscreenRatio <= 1.61f)
+            if (screenRatio >= 1.58f && screenRatio <= 1.61f)
             {
                 levelnumPS.transform.position = new Vector3(6,1.2f,1.23f);
             }
-            if (xxscreenRatio >= 1.23f&& xxscreenRatio <= 1.4f)
+            if (screenRatio >= 1.23f&& screenRatio <= 1.4f)
             {
                 levelnumPS.transform.position = new Vector3(5,1.2f,1.23f);
             }

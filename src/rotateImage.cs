@@ -2,7 +2,6 @@ using UnityEngine;
 
 public class rotateImage : MonoBehaviour
 {
-    public rotateImage() { }
     // Use this for initialization
     void Start()
     {
