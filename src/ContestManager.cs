@@ -460,7 +460,6 @@ public class ContestManager : AutoSingletonManager<ContestManager>
 	
 	public void UpdateContestDetails()
 	{
-		Dictionary<String,object> contestData = null;
 		m_contestDetails = AutoSingletonManager<GameConfigManager>.Instance.ContestConfig;
 		if(m_contestDetails != null && m_contestDetails.ContainsKey("contest_id"))
 		{
@@ -515,7 +514,6 @@ public class ContestManager : AutoSingletonManager<ContestManager>
 	
 	public override void InitManager()
 	{
-		Dictionary<String,object> contestData = null;
 		m_contestDetails = AutoSingletonManager<GameConfigManager>.Instance.ContestConfig;
 	}
 	

@@ -513,7 +513,6 @@ public class PlayerRegistrationScript : MonoBehaviour
 				{
 					if(response.m_status == eResponseStatus.Success)
 					{
-						Dictionary<string, object> data = response.m_data as Dictionary<string, object>;
 						Debug.Log("On SetActivationStatus : activation Success");
 						OnEnterRegistraionNewUser();
 						m_lastMenuPannel = m_nextMenuPannel;
@@ -800,7 +799,6 @@ public class PlayerRegistrationScript : MonoBehaviour
 				{
 					if(response.m_status == eResponseStatus.Success)
 					{
-						Dictionary<string, object> data = response.m_data as Dictionary<string,object>;
 						handleBackForBottom();
 						ObscuredPrefs.SetString("contestregid", m_userID);
 						m_contestScript.contestRegistrationComplete();
@@ -939,7 +937,6 @@ public class PlayerRegistrationScript : MonoBehaviour
 				{
 					if(response.m_status == eResponseStatus.Success)
 					{
-						Dictionary<string, object> data = response.m_data as Dictionary<string, object>;
 						Debug.Log("Password reset success");
 						ObscuredPrefs.SetString("contestregid", m_userID);
 						m_contestScript.contestRegistrationComplete();
